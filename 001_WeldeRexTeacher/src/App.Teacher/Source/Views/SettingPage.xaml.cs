@@ -1,0 +1,39 @@
+using FreshMvvm;
+using Xamarin.Forms;
+
+namespace WeldeRex.Teacher
+{
+	public partial class SettingPage
+	{
+		private SettingPageViewModel _vm;
+		private string _defaultText = "反馈意见(最多可输入300字)";
+
+		private System.Collections.Generic.List<long> touchIds = new System.Collections.Generic.List<long>();
+
+		public SettingPage()
+		{
+			InitializeComponent();
+		}
+
+		void ScoreRuleBackTapped(object sender, System.EventArgs e)
+		{
+		}
+
+		void ScoreRuleTapped(object sender, System.EventArgs e)
+		{
+		}
+
+		void MyEditor_Focused(object sender, FocusEventArgs e)
+		{
+		}
+
+		void MyEditor_Unfocused(object sender, FocusEventArgs e)
+		{
+		}
+
+
+		void DeteleTapped(object sender, System.EventArgs e)
+		{
+		}
+	}
+}

@@ -1,0 +1,714 @@
+using WeldeRex.Shared.Control;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace WeldeRex.Teacher
+{
+	/// <summary>
+	/// 连线题的布局
+	/// </summary>
+	public partial class ConnectionGridLayout : Grid
+	{
+		#region 参数
+		/// <summary>
+		/// 具体每一格的高度
+		/// </summary>
+		public static double eachLineHeight = 100;
+
+		/// <summary>
+		/// 每一格上下的间隔
+		/// </summary>
+		public static double eachBlank = 20;
+
+		/// <summary>
+		/// 每一格左右的间隔
+		/// </summary>
+		public static double eachColWidth = 160;
+
+		/// <summary>
+		/// 连线粗细
+		/// </summary>
+		public static double connectionLineWidth = 100;
+
+		private double maxHeight;
+		private double maxWidth;
+		private int dataLineNumber;
+		private int dataColNumber;
+		private ConnectionGridItem _lastTapped;
+		private TapGestureRecognizer _itemTapGesture;
+		private TapGestureRecognizer _lineTapGesture;
+		#endregion
+
+        #region Internal Collections
+        private List<List<ConnectionGridItem>> _itemCollection;
+        public List<List<ConnectionGridItem>> ItemCollection
+        {
+            get { return _itemCollection; }
+            set { if (object.Equals(_itemCollection, value)) { return; } _itemCollection = value; OnPropertyChanged(); }
+        }
+
+        private List<List<string>> _originItemCollection;
+		public List<List<string>> originItemCollection
+        {
+            get { return _originItemCollection; }
+            set { if (object.Equals(_originItemCollection, value)) { return; } _originItemCollection = value; OnPropertyChanged(); }
+        }
+
+        private List<Dictionary<int, List<int>>> _answerDic;
+        public List<Dictionary<int, List<int>>> answerDic
+        {
+            get { return _answerDic; }
+            set { if (object.Equals(_answerDic, value)) { return; } _answerDic = value; OnPropertyChanged("GetResult"); OnPropertyChanged(); }
+        }
+
+        private bool _isTwoCol = true;
+        private bool isTwoCol
+        {
+            get { return _isTwoCol; }
+            set { if (_isTwoCol == value) { return; } _isTwoCol = value; OnPropertyChanged("GetResult"); OnPropertyChanged(); }
+        }
+
+        private Dictionary<int, List<HomeworkEntry>> _answerEntryDic = new Dictionary<int, List<HomeworkEntry>>();
+        private Dictionary<int, List<HomeworkEntry>> answerEntryDic
+        {
+            get { return _answerEntryDic; }
+            set { if (object.Equals(_answerEntryDic, value)) { return; } _answerEntryDic = value; OnPropertyChanged("GetResult"); OnPropertyChanged(); }
+        }
+        #endregion
+
+        #region 功能性代码
+        private Color _lineColor = Color.GreenYellow;
+
+		/// <summary>
+		/// 连线的颜色
+		/// </summary>
+		public Color LineColor
+		{
+            get { return _lineColor; }
+            set { if (_lineColor == value) { return; } _lineColor = value; OnPropertyChanged(); }
+        }
+
+        private bool _oneToOneMode = true;
+
+        /// <summary>
+        /// 1对1模式 当前组1对组2 组2对组1
+        /// </summary>
+        public bool OneToOneMode
+        {
+            get { return _oneToOneMode; }
+            set { if (_oneToOneMode == value) { return; } _oneToOneMode = value; OnPropertyChanged(); }
+        }
+
+        private StackOrientation _orientation = StackOrientation.Horizontal;
+        public StackOrientation Orientation
+        {
+            get { return _orientation; }
+            set { if (_orientation == value) { return; } _orientation = value; OnPropertyChanged(); }
+        }
+
+        private string _preAnswer = "";
+        public string preAnswer {
+            get { return _preAnswer; }
+            set { if (string.Equals(_preAnswer, value, StringComparison.Ordinal)) { return; } _preAnswer = value; OnPropertyChanged(); }
+        }
+
+        private string _correctAnswer;
+		public string CorrectAnswer
+		{
+            get { return _correctAnswer; }
+            set { if (string.Equals(_correctAnswer, value, StringComparison.Ordinal)) { return; } _correctAnswer = value; OnPropertyChanged("GetResult"); OnPropertyChanged(); }
+        }
+
+        private string _templateString;
+        public string TemplateString
+        {
+            get { return _templateString; }
+            set { if (string.Equals(_templateString, value, StringComparison.Ordinal)) { return; } _templateString = value; OnPropertyChanged(); }
+        }
+
+        public string GetResult
+        {
+            get
+            {
+                string result = "";
+                if (isTwoCol)
+                {
+                    for (int i = 0; i < answerDic[0].Count; i++)
+                    {
+                        List<int> ints = new List<int>();
+                        for (int j = 0; j < answerDic[0][i].Count; j++)
+                        {
+                            ints.Add(answerDic[0][i][j] + 1);
+                        }
+                        string strCorrect = "-1";
+                        if (ints.Count > 0)
+                        {
+                            ints.Sort();
+                            strCorrect = String.Join("|", ints);
+                        }
+
+                        string strAnswer = "";
+                        if (answerEntryDic.Count > 0 && answerEntryDic[i] is object && answerEntryDic[i].Count() > 0)
+                        {
+                            foreach (HomeworkEntry item in answerEntryDic[i])
+                            {
+                                if (string.IsNullOrEmpty(item.Text))
+                                {
+                                    strAnswer += " |";
+                                    continue;
+                                }
+                                strAnswer = strAnswer + item.Text + "|";
+                            }
+                            strAnswer = strAnswer.TrimEnd("|".ToCharArray());
+                        }
+
+                        result += strAnswer == "" ? strCorrect + "||" : strCorrect + "|" + strAnswer + "||";
+                    }
+                    if (result.EndsWith("||"))
+                    {
+                        result = result.Remove(result.LastIndexOf("||"));
+                    }
+                    return result;
+                }
+
+                if (answerDic.Count > 0)
+                {
+                    List<int> xValue = new List<int>();
+                    List<int> zValue = new List<int>();
+                    if (!string.IsNullOrEmpty(CorrectAnswer))
+                    {
+                        foreach (string item in CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None))
+                        {
+                            string[] temp = item.Split(new string[] { "|" }, StringSplitOptions.None);
+                            xValue.Add(int.Parse(temp[0]));
+                            zValue.Add(int.Parse(temp[1]));
+                        }
+                    }
+                    for (int i = 0; i < answerDic[0].Count; i++)
+                    {
+                        string strColValue1;
+                        string strColValue2;
+
+                        int y = xValue[i];
+                        if (answerDic[0][i].Count == 0)
+                        {
+                            strColValue1 = "-1";
+                            if (answerDic[1][y - 1].Count == 0)
+                            {
+                                strColValue2 = "-1";
+                            }
+                            else
+                            {
+                                strColValue2 = (answerDic[1][y - 1][0] + 1).ToString();
+                            }
+                        }
+                        else
+                        {
+                            strColValue1 = (answerDic[0][i][0] + 1).ToString();
+                            if (answerDic[1][y - 1].Count == 0)
+                            {
+                                strColValue2 = "-1";
+                            }
+                            else
+                            {
+                                strColValue2 = (answerDic[1][y - 1][0] + 1).ToString();
+                            }
+                        }
+                        result = result + strColValue1 + "|" + strColValue2 + "||";
+                    }
+                    if (result.EndsWith("||"))
+                    {
+                        result = result.Remove(result.LastIndexOf("||"));
+                    }
+                    return result;
+                }
+                return String.Empty;
+            }
+        }
+        #endregion
+
+        #region 类方法
+        public ConnectionGridLayout()
+		{
+			RowSpacing = 0;
+			ColumnSpacing = 0;
+			_itemTapGesture = new TapGestureRecognizer();
+			_itemTapGesture.Tapped += ItemTapGesture_Tapped;
+			_lineTapGesture = new TapGestureRecognizer();
+			_lineTapGesture.Tapped += LineTapGesture_Tapped;
+		}
+
+		/// <summary>
+		/// 加载之前 一定先确定好所有的Item
+		/// </summary>
+		public void LoadItems()
+		{
+			double lineCount = ItemCollection.Count(x => x.Count > 0) - 1;
+			lineCount *= 2;//行数
+			if (lineCount < 2)
+			{
+				throw new InvalidOperationException("加载内容前必须至少先设置2组Item");
+			}
+			dataColNumber = ItemCollection.Count;
+			if (ItemCollection.Count > 2)
+			{
+				isTwoCol = false;
+			}
+			if (ItemCollection[0].Count != ItemCollection[1].Count)
+			{
+				OneToOneMode = false;
+			}
+			else if (ItemCollection.Count > 2)
+			{
+				if (ItemCollection[0].Count != ItemCollection[1].Count || ItemCollection[1].Count != ItemCollection[2].Count)
+				{
+					OneToOneMode = false;
+				}
+			}
+			foreach (var item in ItemCollection)
+			{
+				double height = item.Count() * (eachLineHeight + eachBlank) + eachBlank;
+				if (maxHeight < height)
+				{
+					maxHeight = height;
+					dataLineNumber = item.Count();
+				}
+			}
+			HeightRequest = maxHeight;
+			//行
+			for (int i = 0; i < dataLineNumber; i++)
+			{
+				RowDefinitions.Add(new RowDefinition() { Height = new GridLength(eachBlank, GridUnitType.Absolute) });
+				RowDefinitions.Add(new RowDefinition() { Height = new GridLength(eachLineHeight, GridUnitType.Absolute) });
+			}
+            RowDefinitions.Add(new RowDefinition() { Height = new GridLength(eachBlank, GridUnitType.Absolute) });
+            //列
+            for (int i = 0; i < dataColNumber; i++)
+			{
+				if (i != 0)
+				{
+					ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+				}
+				ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(eachColWidth, GridUnitType.Absolute) });
+			}
+
+            int groupIndex = 0;
+			answerDic = new List<Dictionary<int, List<int>>>();
+			for (int i = 0; i < ItemCollection.Count - 1; i++)
+			{
+				var dict = new Dictionary<int, List<int>>();
+				for (int j = 0; j < originItemCollection[1].Count; j++)
+				{
+					dict[j] = new List<int>();
+				}
+				answerDic.Add(dict);
+			}
+			foreach (var item in ItemCollection)
+			{
+				if (item == null || item.Count == 0)
+				{
+					continue;
+				}
+				AddChild(item, groupIndex * 2);
+				groupIndex++;
+			}
+		}
+
+		public void setPreAnswer()
+		{
+			if (preAnswer == "")
+				return;
+			if (isTwoCol)
+			{
+				List<string> list = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
+				for (int i = 0; i < list.Count; i++)
+				{
+					if (list[i].Contains("|"))
+					{
+						List<string> CorrectAnswer = list[i].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
+						if (answerEntryDic.Count > 0)
+						{
+							for (int j = 0; j < CorrectAnswer.Count; j++)
+							{
+								if (j == 0)
+								{
+									if (!string.IsNullOrEmpty(CorrectAnswer[0]) && CorrectAnswer[0] != " " && CorrectAnswer[0] != "-1")
+									{
+										ConnectionGridItem t1 = FindItemCollection(originItemCollection[0][int.Parse(CorrectAnswer[0]) - 1]);
+										ConnectionGridItem t2 = FindItemCollection(originItemCollection[1][i]);
+										if (t1 is object && t2 is object)
+										{
+											ConnectTo(t1);
+											ConnectTo(t2);
+										}
+									}
+									continue;
+								}
+								if (!string.IsNullOrEmpty(CorrectAnswer[j]) && CorrectAnswer[j] != " ")
+								{
+									answerEntryDic[i][j - 1].Text = CorrectAnswer[j];
+								}
+							}
+						}
+						else
+						{
+							foreach (string item in CorrectAnswer)
+							{
+								if (!string.IsNullOrEmpty(item) && item != " " && item != "-1")
+								{
+									ConnectionGridItem connectionGridItem = FindItemCollection(originItemCollection[0][int.Parse(item) - 1]);
+									ConnectionGridItem connectionGridItem2 = FindItemCollection(originItemCollection[1][i]);
+									if (connectionGridItem is object && connectionGridItem2 is object)
+									{
+										ConnectTo(connectionGridItem);
+										ConnectTo(connectionGridItem2);
+									}
+								}
+							}
+						}
+					}
+					else if (!string.IsNullOrEmpty(list[i]) && list[i] != " " && list[i] != "-1")
+					{
+						ConnectionGridItem connectionGridItem3 = FindItemCollection(originItemCollection[0][int.Parse(list[i]) - 1]);
+						ConnectionGridItem connectionGridItem4 = FindItemCollection(originItemCollection[1][i]);
+						if (connectionGridItem3 is object && connectionGridItem4 is object)
+						{
+							ConnectTo(connectionGridItem3);
+							ConnectTo(connectionGridItem4);
+						}
+					}
+				}
+				return;
+			}
+			List<int> xValue = new List<int>();
+			List<int> zValue = new List<int>();
+			if (!string.IsNullOrEmpty(CorrectAnswer))
+			{
+				string[] array = CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None);
+				string[] array2 = array;
+				foreach (string text in array2)
+				{
+					string[] array3 = text.Split(new string[] { "|" }, StringSplitOptions.None);
+					xValue.Add(int.Parse(array3[0]));
+					zValue.Add(int.Parse(array3[1]));
+				}
+			}
+			List<string> list2 = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
+			for (int num = 0; num < list2.Count; num++)
+			{
+				List<string> list3 = list2[num].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
+				int num2 = xValue[num];
+				if (list3[0] != "-1")
+				{
+					ConnectionGridItem connectionGridItem5 = FindItemCollection(originItemCollection[0][num]);
+					ConnectionGridItem connectionGridItem6 = FindItemCollection(originItemCollection[1][int.Parse(list3[0]) - 1]);
+					if (connectionGridItem5 is object && connectionGridItem6 is object)
+					{
+						ConnectTo(connectionGridItem5);
+						ConnectTo(connectionGridItem6);
+					}
+					if (list3[1] != "-1")
+					{
+						ConnectionGridItem connectionGridItem7 = FindItemCollection(originItemCollection[2][int.Parse(list3[1]) - 1]);
+						if (connectionGridItem6 is object && connectionGridItem7 is object)
+						{
+							ConnectTo(connectionGridItem6);
+							ConnectTo(connectionGridItem7);
+						}
+					}
+				}
+				else if (list3[1] != "-1")
+				{
+					ConnectionGridItem connectionGridItem8 = FindItemCollection(originItemCollection[1][num2 - 1]);
+					ConnectionGridItem connectionGridItem9 = FindItemCollection(originItemCollection[2][int.Parse(list3[1]) - 1]);
+					if (connectionGridItem8 is object && connectionGridItem9 is object)
+					{
+						ConnectTo(connectionGridItem8);
+						ConnectTo(connectionGridItem9);
+					}
+				}
+			}
+		}
+
+		private ConnectionGridItem FindItemCollection(string originString)
+		{
+			foreach (List<ConnectionGridItem> item in ItemCollection)
+			{
+				foreach (ConnectionGridItem item2 in item)
+				{
+					if (item2.Content == originString)
+					{
+						return item2;
+					}
+				}
+			}
+			return null;
+		}
+
+		private void AddChild(List<ConnectionGridItem> group, int groupIndex)
+		{
+			double rowStart = (dataLineNumber - group.Count()) / 2 * 2 + 1;
+            int whichIsText = 0;
+            foreach (var item in group)
+			{
+				View view = null;
+				if (item.IsText)
+				{
+					if (item.Content.Contains("<u>") || item.Content.Contains("</u>") || item.Content.Contains("_"))
+					{
+						view = new HorizontalThenVerticalWrapLayout();
+						view.HeightRequest = eachLineHeight;
+						view.WidthRequest = eachColWidth;
+						UnderlineLayout underlinUnderlineLayout = new UnderlineLayout(item.Content);
+						underlinUnderlineLayout.SetColor(Color.Green);
+                        if(item.Temp != null && item.Temp.Contains("L7-3-2"))
+                        {
+                            whichIsText = originItemCollection[1].IndexOf(item.Content);
+                            answerEntryDic[whichIsText] = new List<HomeworkEntry>();
+                        }
+
+                        underlinUnderlineLayout.SetTapEvent(_itemTapGesture);
+						foreach (var item2 in underlinUnderlineLayout.returnAllobjects)
+						{
+							if (item2 is HomeworkEntry)
+							{
+                                if (item.Temp != null && item.Temp.Contains("L7-3-2")) {
+                                    answerEntryDic[whichIsText].Add(item2 as HomeworkEntry);
+                                }
+                                (view as HorizontalThenVerticalWrapLayout).Children.Add(item2 as HomeworkEntry);
+                            }
+							else if (item2 is CustomLabel)
+							{
+								(item2 as CustomLabel).TextColor = Color.Green;
+								(view as HorizontalThenVerticalWrapLayout).Children.Add(item2 as CustomLabel);
+							}
+							else if (item2 is Grid)
+							{
+								(view as HorizontalThenVerticalWrapLayout).Children.Add(item2 as Grid);
+							}
+						}
+					}
+					else
+					{
+						view = new StackLayout();
+						view.HeightRequest = eachLineHeight;
+						view.WidthRequest = eachColWidth;
+						CustomLabel label = new CustomLabel(item.Content);
+						label.TextColor = Color.Green;
+						label.GestureRecognizers.Add(_itemTapGesture);
+						(view as StackLayout).Children.Add(label);
+						if (groupIndex == 0)
+						{
+							view.HorizontalOptions = LayoutOptions.End;
+						}
+						else if (groupIndex == 2)
+						{
+							view.HorizontalOptions = LayoutOptions.Center;
+						}
+						else if (groupIndex == 4)
+						{
+							view.HorizontalOptions = LayoutOptions.Start;
+						}
+					}
+				}
+				else
+				{
+					view = new StackLayout();
+					view.HeightRequest = eachLineHeight;
+					view.WidthRequest = eachColWidth;
+					CustomImage image = new CustomImage
+					{
+						HeightRequest = eachLineHeight,
+						WidthRequest = eachLineHeight,
+						Source = item.IsFromResouce ? (ImageSource)item.Content : ImageSource.FromResource(item.Content),
+						Aspect = Aspect.AspectFit
+					};
+
+					image.GestureRecognizers.Add(_itemTapGesture);
+					(view as StackLayout).Children.Add(image);
+					view.HorizontalOptions = LayoutOptions.Start;
+				}
+				Grid.SetRow(view, (int)rowStart);
+				Grid.SetColumn(view, groupIndex);
+				view.VerticalOptions = LayoutOptions.Center;
+				Children.Add(view);
+				item.View = view;
+				item.Position = new Point(groupIndex, rowStart);
+				rowStart += 2;
+                //如果是最后一组的最后一项,添加sizeChanged事件，完成pre答案
+                List<ConnectionGridItem> finalGroup = ItemCollection[ItemCollection.Count - 1];
+				ConnectionGridItem finalItem = finalGroup[finalGroup.Count - 1];
+				if (item == finalItem)
+				{
+					view.SizeChanged += childsizeChanged;
+				}
+
+			}
+		}
+
+		private void childsizeChanged(object sender, EventArgs e)
+		{
+			Device.BeginInvokeOnMainThread(() =>
+			{
+				(sender as View).SizeChanged -= childsizeChanged;
+				setPreAnswer();
+			}
+			);
+		}
+
+		private void AddConnectionLine(ConnectionGridItem toItem)
+		{
+			var fromPoint = _lastTapped.Position;
+			var toPoint = toItem.Position;
+
+			var firstPoint = new Point();
+			var secondPoint = new Point();
+
+			if (fromPoint.X < toPoint.X)
+			{
+				firstPoint = new Point(fromPoint.X, fromPoint.Y);
+				secondPoint = new Point(toPoint.X, toPoint.Y);
+			}
+			else
+			{
+				firstPoint = new Point(toPoint.X, toPoint.Y);
+				secondPoint = new Point(fromPoint.X, fromPoint.Y);
+			}
+
+			var realLayoutWidth = (Width - Math.Ceiling(ColumnDefinitions.Count / 2.0) * eachColWidth) / (int)((ColumnDefinitions.Count - 1) / 2);
+
+			connectionLineWidth = realLayoutWidth;
+
+			//计算角度
+			var angle = GetAngle(firstPoint, secondPoint);
+
+			//计算线的长度
+			var distance = ConnectionGridLine.GetConnectionLineLength(firstPoint, secondPoint);
+
+
+			var line = new ConnectionGridLine(_lastTapped, toItem)
+			{
+				HorizontalOptions = LayoutOptions.Start,
+				VerticalOptions = LayoutOptions.Start,
+				Color = LineColor,
+				AnchorX = 0,
+				AnchorY = 0.5,
+				WidthRequest = distance,//宽度就是线的长度				
+				HeightRequest = 5,//高度就是线的粗细
+				Rotation = angle,//进行旋转
+			};
+			line.GestureRecognizers.Add(_lineTapGesture);
+
+			//设置位置
+			line.Margin = new Thickness(0, eachLineHeight / 2, -(distance - realLayoutWidth), 0);
+			Grid.SetRow(line, angle > 0 ? (int)Math.Min(fromPoint.Y, toPoint.Y) : (int)Math.Max(fromPoint.Y, toPoint.Y));
+			Grid.SetColumn(line, (int)Math.Min(fromPoint.X, toPoint.X) + 1);//+1 是因为中间实际上还空出了一列
+			Grid.SetRowSpan(line, Math.Max((int)Math.Abs(fromPoint.Y - toPoint.Y), 1));
+			Children.Add(line);
+		}
+
+		private Rectangle GetRealRect(Rectangle layoutBounds)
+		{
+			var width1 = layoutBounds.Width * Width;
+			var height1 = layoutBounds.Height * Height;
+			var x1 = (Width - width1) * layoutBounds.X;
+			var y1 = (Height - height1) * layoutBounds.Y;
+			return new Rectangle(x1, y1, width1, height1);
+		}
+
+		private void LineTapGesture_Tapped(object sender, EventArgs e)
+		{
+			var line = sender as ConnectionGridLine;
+
+			line.From.ConnectTo.Remove(line.To.Position);
+			line.To.ConnectTo.Remove(line.From.Position);
+
+			AbsoluteLayout.GetLayoutBounds(line);
+			Children.Remove(line);
+			if (_lastTapped != null)
+			{
+				_lastTapped.UnSelect();
+				_lastTapped = null;
+			}
+			if (isTwoCol)
+			{
+				if (originItemCollection[0].Contains(line.From.Content))
+				{
+					int row1 = originItemCollection[0].IndexOf(line.From.Content);
+					int col = originItemCollection[1].IndexOf(line.To.Content);
+					answerDic[0][col].Remove(row1);
+				}
+				else if (originItemCollection[1].Contains(line.From.Content))
+				{
+					int row2 = originItemCollection[0].IndexOf(line.To.Content);
+					int col2 = originItemCollection[1].IndexOf(line.From.Content);
+					answerDic[0][col2].Remove(row2);
+				}
+				return;
+			}
+
+			if (originItemCollection[0].Contains(line.From.Content))
+			{
+				if (originItemCollection[1].Contains(line.To.Content))
+				{
+					int row = originItemCollection[0].IndexOf(line.From.Content);
+					int col2 = originItemCollection[1].IndexOf(line.To.Content);
+					answerDic[0][row].Remove(col2);
+				}
+				return;
+			}
+
+			if (originItemCollection[1].Contains(line.From.Content))
+			{
+				if (originItemCollection[0].Contains(line.To.Content))
+				{
+					int row3 = originItemCollection[0].IndexOf(line.To.Content);
+					int col3 = originItemCollection[1].IndexOf(line.From.Content);
+					answerDic[0][row3].Remove(col3);
+					return;
+				}
+
+				if (originItemCollection[2].Contains(line.To.Content))
+				{
+					int row4 = originItemCollection[1].IndexOf(line.From.Content);
+					int col4 = originItemCollection[2].IndexOf(line.To.Content);
+					answerDic[1][row4].Remove(col4);
+				}
+				return;
+			}
+
+			if (originItemCollection[2].Contains(line.From.Content) && originItemCollection[1].Contains(line.To.Content))
+			{
+				int row5 = originItemCollection[1].IndexOf(line.To.Content);
+				int col5 = originItemCollection[2].IndexOf(line.From.Content);
+				answerDic[1][row5].Remove(col5);
+			}
+		}
+
+		/// <summary>
+		/// 显示栏的点击事件
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		private void ItemTapGesture_Tapped(object sender, EventArgs e)
+		{
+			foreach (var item in ItemCollection)
+			{
+				if (item == null || item.Count <= 0)
+				{
+					continue;
+				}
+
+				var currentItem = item.FirstOrDefault(x => (x.View as Layout<View>).Children.Contains(sender));
+				if (currentItem != null)
+				{
+					ConnectTo(currentItem);
+					break;
+				}
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace WeldeRex.Teacher
+{
+    public class NoBorderEntry : Xamarin.Forms.Entry
+    {
+        public NoBorderEntry()
+        {
+        }
+    }
+}

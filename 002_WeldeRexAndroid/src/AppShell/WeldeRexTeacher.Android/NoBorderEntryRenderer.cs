@@ -1,0 +1,34 @@
+using Android.Content;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Views.InputMethods;
+using WeldeRex.Teacher.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Color = Android.Graphics.Color;
+
+[assembly: ExportRenderer(typeof(Entry), typeof(NoBorderEntryRenderer))]
+namespace WeldeRex.Teacher.Droid
+{
+    public class NoBorderEntryRenderer : EntryRenderer
+    {
+        public NoBorderEntryRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+
+            if (Control != null)
+            {
+                GradientDrawable gd = new GradientDrawable();
+                gd.SetColor((int) Color.Transparent);
+                gd.SetStroke(0, Color.Transparent);
+                Control.SetBackgroundDrawable(gd);
+                Control.ImeOptions = (ImeAction) ImeFlags.NoExtractUi;
+            }
+        }
+
+    }
+}

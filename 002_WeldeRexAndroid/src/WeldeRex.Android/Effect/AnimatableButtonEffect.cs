@@ -1,0 +1,60 @@
+using Android.Views;
+using WeldeRex.Shared.Effect;
+using WeldeRex.Shared.Interface;
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace WeldeRex.Shared.Android.Effects
+{
+    public class AnimatableButtonEffect : PlatformEffect
+    {
+        protected override void OnAttached()
+        {
+            global::Android.Views.View control = Control == null ? Container : Control;
+            var animatableButtonEffect = Element.Effects.FirstOrDefault(e => e is WeldeRex.Shared.Effect.AnimatableButtonEffect) as WeldeRex.Shared.Effect.AnimatableButtonEffect;
+            if (animatableButtonEffect != null && control != null)
+            {
+                control.Touch += View_Touch;
+            }
+        }
+
+        protected override void OnDetached()
+        {
+            global::Android.Views.View control = Control == null ? Container : Control;
+            if (control != null)
+            {
+                try
+                {
+                    control.Touch -= View_Touch;
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                }
+            }
+        }
+
+        private void View_Touch(object sender, global::Android.Views.View.TouchEventArgs e)
+        {
+            var animatatriger = this.Element as IAnimatableTouch;
+            if (animatatriger == null) return;
+
+            switch (e.Event.ActionMasked)
+            {
+                case MotionEventActions.Down:
+                    animatatriger.TouchesBegan();
+                    break;
+                case MotionEventActions.Up:
+                    animatatriger.TouchesEnded(this.Element);
+                    break;
+                case MotionEventActions.Move:
+                    break;
+                default:
+                    animatatriger.TouchesCancelled();
+                    break;
+            }
+        }
+    }
+}

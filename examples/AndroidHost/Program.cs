@@ -1,0 +1,2 @@
+// placeholder, replaced by the host
+public static class Program { public static void Main(string[] args) { } }

@@ -1,0 +1,159 @@
+// Stands in for Xamarin.Forms' XAML build step (XamlG): InitializeComponent() and one field per x:Name for each XAML with x:Class.
+#pragma warning disable RS2008
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+
+namespace XamlGenerator
+{
+    [Generator(LanguageNames.CSharp)]
+    public sealed class XamlFieldGenerator : IIncrementalGenerator
+    {
+        const string FormsUri = "http://xamarin.com/schemas/2014/forms";
+        const string XUri = "http://schemas.microsoft.com/winfx/2009/xaml";
+        static readonly string[] FormsNamespaces = { "Xamarin.Forms", "Xamarin.Forms.Shapes" };
+
+        static readonly DiagnosticDescriptor DuplicateClass = new DiagnosticDescriptor("XG001", "Duplicate x:Class",
+            "x:Class '{0}' is declared by '{1}' and '{2}'; only the first is generated", "XamlGenerator", DiagnosticSeverity.Warning, true);
+        static readonly DiagnosticDescriptor BadXaml = new DiagnosticDescriptor("XG002", "Unreadable XAML",
+            "XAML file '{0}' could not be read: {1}", "XamlGenerator", DiagnosticSeverity.Warning, true);
+
+        sealed class XamlInfo
+        {
+            public string Path, Class, Error;
+            public List<NamedElement> Names = new List<NamedElement>();
+        }
+
+        sealed class NamedElement
+        {
+            public string Name, Uri, Local, TypeArguments;
+            public XElement Element;
+        }
+
+        public void Initialize(IncrementalGeneratorInitializationContext context)
+        {
+            var xamls = context.AdditionalTextsProvider
+                .Where(t => t.Path.EndsWith(".xaml", System.StringComparison.OrdinalIgnoreCase))
+                .Select((t, ct) => Read(t.Path, t.GetText(ct)?.ToString()))
+                .Collect();
+            context.RegisterSourceOutput(xamls.Combine(context.CompilationProvider), (spc, pair) => Emit(spc, pair.Left, pair.Right));
+        }
+
+        static XamlInfo Read(string path, string text)
+        {
+            var info = new XamlInfo { Path = path };
+            try
+            {
+                var root = XDocument.Parse(text ?? "").Root;
+                info.Class = (string)root.Attribute(XName.Get("Class", XUri));
+                Collect(root, false, info.Names);
+            }
+            catch (System.Exception e) { info.Error = e.Message; }
+            return info;
+        }
+
+        static void Collect(XElement e, bool inTemplate, List<NamedElement> names)
+        {
+            var name = (string)e.Attribute(XName.Get("Name", XUri));
+            if (name != null && !inTemplate && !e.Name.LocalName.Contains("."))
+                names.Add(new NamedElement { Name = name, Uri = e.Name.NamespaceName, Local = e.Name.LocalName,
+                    TypeArguments = (string)e.Attribute(XName.Get("TypeArguments", XUri)), Element = e });
+            var template = inTemplate || e.Name.LocalName == "DataTemplate" || e.Name.LocalName == "ControlTemplate";
+            foreach (var c in e.Elements()) Collect(c, template, names);
+        }
+
+        static void Emit(SourceProductionContext spc, ImmutableArray<XamlInfo> xamls, Compilation compilation)
+        {
+            var seen = new Dictionary<string, string>();
+            foreach (var x in xamls.OrderBy(x => x.Path, System.StringComparer.Ordinal))
+            {
+                if (x.Error != null) { spc.ReportDiagnostic(Diagnostic.Create(BadXaml, Location.None, x.Path, x.Error)); continue; }
+                if (string.IsNullOrEmpty(x.Class)) continue;
+                var type = compilation.GetTypeByMetadataName(x.Class);
+                if (type == null || !type.Locations.Any(l => l.IsInSource)) continue;
+                if (seen.TryGetValue(x.Class, out var first))
+                {
+                    spc.ReportDiagnostic(Diagnostic.Create(DuplicateClass, Location.None, x.Class, first, x.Path));
+                    continue;
+                }
+                seen[x.Class] = x.Path;
+                spc.AddSource(x.Class + ".xaml.g.cs", Generate(x, type, compilation));
+            }
+        }
+
+        static string Generate(XamlInfo x, INamedTypeSymbol type, Compilation compilation)
+        {
+            var fields = new List<(string Id, string Name, string Type)>();
+            foreach (var n in x.Names)
+            {
+                if (type.GetMembers(n.Name).Any() || fields.Any(f => f.Name == n.Name)) continue;
+                fields.Add((SyntaxFacts.GetKeywordKind(n.Name) != SyntaxKind.None ? "@" + n.Name : n.Name, n.Name,
+                    ResolveType(n.Element, n.Uri, n.Local, n.TypeArguments, compilation)));
+            }
+            var ns = type.ContainingNamespace.IsGlobalNamespace ? null : type.ContainingNamespace.ToDisplayString();
+            var sb = new StringBuilder("// <auto-generated/>\n");
+            if (ns != null) sb.Append("namespace ").Append(ns).Append("\n{\n");
+            sb.Append("    partial class ").Append(type.Name).Append("\n    {\n");
+            foreach (var f in fields) sb.Append("        private ").Append(f.Type).Append(' ').Append(f.Id).Append(";\n");
+            if (!type.GetMembers("InitializeComponent").Any())
+            {
+                sb.Append("        private void InitializeComponent()\n        {\n");
+                sb.Append("            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(").Append(type.Name).Append("));\n");
+                foreach (var f in fields)
+                    sb.Append("            ").Append(f.Id).Append(" = global::Xamarin.Forms.NameScopeExtensions.FindByName<")
+                      .Append(f.Type).Append(">(this, \"").Append(f.Name).Append("\");\n");
+                sb.Append("        }\n");
+            }
+            sb.Append("    }\n");
+            if (ns != null) sb.Append("}\n");
+            return sb.ToString();
+        }
+
+        static string ResolveType(XElement scope, string uri, string local, string typeArguments, Compilation compilation)
+        {
+            var args = string.IsNullOrWhiteSpace(typeArguments) ? new string[0]
+                : typeArguments.Split(',').Select(a => ResolvePrefixed(scope, a.Trim(), compilation)).ToArray();
+            var metadataName = args.Length > 0 ? local + "`" + args.Length : local;
+            if (uri == XUri)
+                return "global::System." + local;
+            var candidates = Namespaces(uri, compilation).ToList();
+            foreach (var ns in candidates)
+            {
+                var t = compilation.GetTypeByMetadataName(ns + "." + metadataName);
+                if (t != null)
+                    return args.Length == 0 ? t.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat)
+                        : "global::" + ns + "." + local + "<" + string.Join(", ", args) + ">";
+            }
+            return "global::" + (candidates.FirstOrDefault() ?? "Xamarin.Forms") + "." + local + (args.Length > 0 ? "<" + string.Join(", ", args) + ">" : "");
+        }
+
+        static string ResolvePrefixed(XElement scope, string prefixed, Compilation compilation)
+        {
+            var i = prefixed.IndexOf(':');
+            var prefix = i < 0 ? "" : prefixed.Substring(0, i);
+            var uri = i < 0 ? scope.GetDefaultNamespace().NamespaceName : scope.GetNamespaceOfPrefix(prefix)?.NamespaceName ?? "";
+            return ResolveType(scope, uri, prefixed.Substring(i + 1), null, compilation);
+        }
+
+        static IEnumerable<string> Namespaces(string uri, Compilation compilation)
+        {
+            if (uri.StartsWith("clr-namespace:"))
+            {
+                yield return uri.Substring("clr-namespace:".Length).Split(';')[0].Trim();
+                yield break;
+            }
+            if (uri == FormsUri)
+                foreach (var ns in FormsNamespaces) yield return ns;
+            foreach (var asm in new[] { compilation.Assembly }.Concat(compilation.SourceModule.ReferencedAssemblySymbols))
+                foreach (var a in asm.GetAttributes())
+                    if (a.AttributeClass?.Name == "XmlnsDefinitionAttribute" && a.ConstructorArguments.Length >= 2
+                        && a.ConstructorArguments[0].Value as string == uri && a.ConstructorArguments[1].Value is string clr)
+                        yield return clr;
+        }
+    }
+}

@@ -49,6 +49,7 @@ namespace WeldeRex.Teacher
             tapRecognizer = new TapGestureRecognizer();
             tapRecognizer.Tapped += OnTapRecognizerTapped;
             GestureRecognizers.Add(tapRecognizer);
+            defaultGroup.Add(this);
         }
 
         public object CheckedCommandParameter

@@ -16,7 +16,7 @@ namespace WeldeRex.Teacher
         public string[] Urls { get; set; }
         public bool Result { get; set; }
 
-        public PopupWebPageData(PopupWebPageType type, bool askForAgree, string[] urls)
+        public PopupWebPageData(PopupWebPageType type, bool askForAgree, params string[] urls)
         {
             Type = type;
             AskForAgree = askForAgree;

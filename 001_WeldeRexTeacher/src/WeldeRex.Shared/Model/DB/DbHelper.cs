@@ -136,7 +136,7 @@ namespace WeldeRex.Shared.Model.DB
             {
                 cfg = data[0];
             }
-            if (Double.Parse(cfg.Data1) < SystemConfig.InitVersions["app_ver"])
+            if (data.Count == 0 || Double.Parse(cfg.Data1) < SystemConfig.InitVersions["app_ver"])
             {
                 cfg.Data1 = SystemConfig.InitVersions["app_ver"].ToString();
                 await database.InsertOrReplaceAsync(cfg);

@@ -65,7 +65,7 @@ namespace WeldeRex.Teacher
 				this.OnPropertyChanged(nameof(isTwoCol));
 			}
 		}
-		private Dictionary<int, List<Entry>> answerEntryDic
+		private Dictionary<int, List<HomeworkEntry>> answerEntryDic
 		{
 			get => this.AnswerEntryDic;
 
@@ -84,7 +84,7 @@ namespace WeldeRex.Teacher
 		private List<List<string>> originitemCollection;
 		private List<Dictionary<int, List<int>>> ansDic;
 		private bool istwoCol = true;
-		private Dictionary<int, List<Entry>> AnswerEntryDic = new Dictionary<int, List<Entry>>();
+		private Dictionary<int, List<HomeworkEntry>> AnswerEntryDic = new Dictionary<int, List<HomeworkEntry>>();
 
 		public Color LineColor {
             get => this.lineColor;
@@ -187,9 +187,9 @@ namespace WeldeRex.Teacher
 						{
 							string ans = string.Join("|", answerDic[0][o].Select(x => x + 1));
 							string outstring = "";
-							if (answerEntryDic.Count > 0)
+							if (answerEntryDic.ContainsKey(o))
 							{
-								foreach (Entry ent in answerEntryDic[o])
+								foreach (HomeworkEntry ent in answerEntryDic[o])
 								{
 									if (string.IsNullOrEmpty(ent.Text))
 									{
@@ -349,7 +349,7 @@ namespace WeldeRex.Teacher
                         if (b[i].Contains("|"))
                         {
                             var d = b[i].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
-                            if (answerEntryDic.Count > 0)
+                            if (answerEntryDic.ContainsKey(i))
                             {
                                 for (int e = 0; e < d.Count; e++)
                                 {
@@ -372,12 +372,12 @@ namespace WeldeRex.Teacher
                                         int j = 1;
                                         if (!string.IsNullOrEmpty(d[e]) && d[e] != " ")
                                         {
-                                            var preNode = FindItemCollection(originItemCollection[0][int.Parse(d[0])-1]);
-                                            for (int p = 0; p < (preNode.View as StackLayout).Children.Count; p++)
+                                            var preNode = FindItemCollection(originItemCollection[1][i]);
+                                            for (int p = 0; p < (preNode.View as Layout<View>).Children.Count; p++)
                                             {
-                                                if ((preNode.View as StackLayout).Children[p] is HomeworkEntry && e == j)
+                                                if ((preNode.View as Layout<View>).Children[p] is HomeworkEntry && e == j++)
                                                 {
-                                                    ((preNode.View as StackLayout).Children[p] as HomeworkEntry).Text = d[e];
+                                                    ((preNode.View as Layout<View>).Children[p] as HomeworkEntry).Text = d[e];
                                                     j++;
                                                 }
                                             }
@@ -453,9 +453,9 @@ namespace WeldeRex.Teacher
                         if (ps[1] != "-1")
                         {
                             var rightnode = FindItemCollection(originItemCollection[2][int.Parse(ps[1]) - 1]);
-                            if (midnode != null && rightnode != null)
+                            if (FindItemCollection(originItemCollection[1][rightsub - 1]) != null && rightnode != null)
                             {
-                                this.ConnectTo(midnode);
+                                this.ConnectTo(FindItemCollection(originItemCollection[1][rightsub - 1]));
                                 this.ConnectTo(rightnode);
                             }
                         }
@@ -509,8 +509,8 @@ namespace WeldeRex.Teacher
 					ul.SetFontSize(18);
 					if (item.Temp != null && item.Temp == "L7-3-2")
 					{
-						temp = originItemCollection[0].IndexOf(item.Content);
-						answerEntryDic[temp] = new List<Entry>();
+						temp = originItemCollection[1].IndexOf(item.Content);
+						answerEntryDic[temp] = new List<HomeworkEntry>();
 					}
 					ul.SetTapEvent(_itemTapGesture);
 					foreach (var i in ul.returnAllobjects)
@@ -520,13 +520,13 @@ namespace WeldeRex.Teacher
 							(v as HorizontalThenVerticalWrapLayout).Children.Add(i as CustomLabel);
 							(i as CustomLabel).TextColor = Color.Green;
 						}
-						else if (i is Entry)
+						else if (i is HomeworkEntry)
 						{
 							if (item.Temp != null && item.Temp == "L7-3-2")
 							{
-								answerEntryDic[temp].Add(i as Entry);
+								answerEntryDic[temp].Add(i as HomeworkEntry);
 							}
-							(v as HorizontalThenVerticalWrapLayout).Children.Add(i as Entry);
+							(v as HorizontalThenVerticalWrapLayout).Children.Add(i as HomeworkEntry);
 						}
 					}
 				}

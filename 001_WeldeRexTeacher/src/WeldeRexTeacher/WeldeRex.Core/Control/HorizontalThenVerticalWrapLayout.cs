@@ -12,7 +12,7 @@ namespace WeldeRex.Teacher
             BindableProperty.Create("RowSpacing", typeof(double), typeof(HorizontalThenVerticalWrapLayout), defaultValue: 2.0,
                                     propertyChanged: (bindable, oldvalue, newvalue) =>
                                     {
-                                        ((Layout)bindable).InvalidateLayout();
+                                        ((HorizontalThenVerticalWrapLayout)bindable).InvalidateLayout();
                                     });
 
         // Spacing between items.
@@ -34,7 +34,7 @@ namespace WeldeRex.Teacher
             BindableProperty.Create("ColumnSpacing", typeof(double), typeof(HorizontalThenVerticalWrapLayout), defaultValue: 0.0,
                                     propertyChanged: (bindable, oldvalue, newvalue) =>
                                     {
-                                        ((Layout)bindable).InvalidateLayout();
+                                        ((HorizontalThenVerticalWrapLayout)bindable).InvalidateLayout();
                                     });
 
 

@@ -150,7 +150,7 @@ namespace WeldeRex.Teacher
                         }
 
                         string strAnswer = "";
-                        if (answerEntryDic.Count > 0 && answerEntryDic[i] is object && answerEntryDic[i].Count() > 0)
+                        if (answerEntryDic.ContainsKey(i) && answerEntryDic[i] is object && answerEntryDic[i].Count() > 0)
                         {
                             foreach (HomeworkEntry item in answerEntryDic[i])
                             {
@@ -328,7 +328,7 @@ namespace WeldeRex.Teacher
 					if (list[i].Contains("|"))
 					{
 						List<string> CorrectAnswer = list[i].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
-						if (answerEntryDic.Count > 0)
+						if (answerEntryDic.ContainsKey(i))
 						{
 							for (int j = 0; j < CorrectAnswer.Count; j++)
 							{
@@ -412,9 +412,9 @@ namespace WeldeRex.Teacher
 					if (list3[1] != "-1")
 					{
 						ConnectionGridItem connectionGridItem7 = FindItemCollection(originItemCollection[2][int.Parse(list3[1]) - 1]);
-						if (connectionGridItem6 is object && connectionGridItem7 is object)
+						if (FindItemCollection(originItemCollection[1][num2 - 1]) is object && connectionGridItem7 is object)
 						{
-							ConnectTo(connectionGridItem6);
+							ConnectTo(FindItemCollection(originItemCollection[1][num2 - 1]));
 							ConnectTo(connectionGridItem7);
 						}
 					}

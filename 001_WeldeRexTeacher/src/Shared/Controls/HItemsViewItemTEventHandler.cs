@@ -1,0 +1,4 @@
+namespace WeldeRex.Shared.Control
+{
+    public delegate void HItemsViewItemTEventHandler(object sender, HItemsViewEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace WeldeRex.Teacher
+{
+    public enum PopupWebPageType
+    {
+        Agreement
+    }
+}

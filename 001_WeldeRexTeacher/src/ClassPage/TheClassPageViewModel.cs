@@ -373,7 +373,7 @@ namespace WeldeRex.Teacher
                                 StudentList.Remove(info);
                                 GlobalData.Current.RaiseUserUpdated(
                                     _classId,
-                                    from x in StudentList select x.Id);
+                                    from x in StudentList where !x.IsAdd select x.Id);
                                 LoadClassInfo();
                             }
                             else

@@ -167,6 +167,7 @@ namespace WeldeRex.Teacher
                             item.IsSelected = false;
                         }
                         teacher.IsSelected = true;
+                        LastTappedTeacher = teacher;
                     }
                 });
             }

@@ -277,6 +277,7 @@ namespace WeldeRex.Teacher
                                 StudentTelephone = string.Empty;
                                 AddStudent = true;
                                 _isAdd = true;
+                                IsLoading = false;
                             }
                             else
                             {
@@ -377,6 +378,7 @@ namespace WeldeRex.Teacher
                 StudentTelephone = string.Empty;
                 AddStudent = true;
                 _isAdd = true;
+                IsLoading = false;
             }
             else
             {
@@ -423,7 +425,7 @@ namespace WeldeRex.Teacher
 
             var parameters = new Dictionary<string, string>
             {
-                { "account", StudentTelephone }
+                { "account", telephone }
             };
             var requestResult = await RestService.SendRequest(parameters, "student", "search");
 

@@ -1,4 +1,4 @@
-// The device's commands: show, tap, type, check, answer, back, intent, wait, quit.
+// The device's commands: show, tap, press, type, check, answer, back, intent, wait, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -26,9 +26,12 @@ namespace Android
                     lock (_opened) _opened.Clear();
                     Print(Invoke(Render));
                     break;
-                case "tap": Run(() => Tap(arg)); break;
+                case "tap": if (!NativeTouch(arg, 0.1)) Run(() => Tap(arg)); break;
+                case "press": if (!NativeTouch(arg, 0.6)) Print("nothing to press: " + arg); break;
+                case "swipe": Run(() => Swipe(arg)); break;
                 case "type": Run(() => TypeText(arg)); break;
                 case "check": Run(() => Check(arg)); break;
+                case "scan": Run(() => Scan(arg)); break;
                 case "answer": Run(() => Answer(arg)); break;
                 case "back": Run(() => Activity?.OnBackPressed()); break;
                 case "intent": Run(() => Activity?.PerformNewIntent(new Intent().PutExtra("ext_param", arg))); break;
@@ -38,6 +41,7 @@ namespace Android
                     Settle();
                     break;
                 case "quit": RunRaw(() => Activity?.PerformStop()); break;
+                case "photo": case "install": case "select": ShelfCommand(command, arg); break;
                 default: Print("unknown command: " + command); break;
             }
             return TakeOutput();

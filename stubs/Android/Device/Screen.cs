@@ -49,6 +49,7 @@ namespace Android
         static void LayoutPages()
         {
             foreach (var (_, page) in Layers()) page.Layout(new Rectangle(0, 0, 360, 640));
+            ShowNative();
         }
 
         static List<Node> Tree(Element root, int depth = 0, Node parent = null, List<Node> nodes = null)
@@ -95,14 +96,16 @@ namespace Android
             if (Property(e, "Placeholder") is string ph && ph.Length > 0) sb.Append(" placeholder=\"").Append(ph).Append('"');
             if (e is TextCell tc && !string.IsNullOrEmpty(tc.Detail)) sb.Append(" \"").Append(tc.Detail).Append('"');
             var source = e is Page ? null : Property(e, "Source");
-            if (Source(source) is string file) sb.Append(' ').Append(file);
+            if (Source(source) is string file) sb.Append(' ').Append(file).Append(MissingImage(source));
             if (e is CheckBox cb) sb.Append(cb.IsChecked ? " [x]" : " [ ]");
             if (e is Switch sw) sb.Append(sw.IsToggled ? " on" : " off");
             if (e is Slider sl) sb.Append(" value=").Append(sl.Value);
             if (e is ProgressBar pb) sb.Append(" progress=").Append(pb.Progress);
+            if (e is Syncfusion.SfPicker.XForms.SfPicker picker) sb.Append(" selected=\"").Append(picker.SelectedItem).Append('"');
+            if (e is ZXing.Net.Mobile.Forms.ZXingBarcodeImageView z && z.Matrix != null) sb.Append(" qr=\"").Append(z.EncodedValue).Append("\" ").Append(z.Matrix.Width).Append('x').Append(z.Matrix.Height);
             if (IsTappable(e)) sb.Append(" (tap)");
             if (e is VisualElement ve && !ve.IsEnabled) sb.Append(" (disabled)");
-            return sb.ToString();
+            return sb.Append(NativeMarks(e)).ToString();
         }
 
         static string Text(Element e)

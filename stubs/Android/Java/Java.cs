@@ -21,7 +21,8 @@ namespace Java.Lang
         public static explicit operator int[](Object value) => (int[])value.Value;
         public static explicit operator bool(Object value) => (bool)value.Value;
 
-        public void Dispose() { }
+        public void Dispose() => Dispose(true);
+        protected virtual void Dispose(bool disposing) { }
     }
 
     public partial class Exception : System.Exception

@@ -23,6 +23,7 @@ namespace Xamarin.Forms
         {
             Context = activity;
             IsInitialized = true;
+            Platform.Android.NativeViews.Register();
         }
 
         internal static void Reset()

@@ -29,3 +29,12 @@ namespace Android.Runtime
         }
     }
 }
+
+namespace Android.Runtime
+{
+    public static partial class ResourceIdManager
+    {
+        // The app's resource ids are constants of its one assembly here: there are no library copies to bring up to date.
+        public static void UpdateIdValues() { }
+    }
+}

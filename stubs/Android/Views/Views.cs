@@ -13,6 +13,5 @@ namespace Android.Views
     }
 }
 
-// MainActivity imports these two namespaces but calls nothing from them yet.
-namespace Android.Widget { public partial class TextView : Java.Lang.Object { } }
+// MainActivity imports this namespace but calls nothing from it.
 namespace Android.Media { public partial class AudioManager : Java.Lang.Object { } }

@@ -193,6 +193,11 @@ namespace Xamarin.Forms
             p.PropertyChanging?.Invoke(this, old, value);
             OnPropertyChanging(p.PropertyName);
             s.Current = value;
+            if (!fromBinding && s.Expression != null)
+            {
+                var mode = EffectiveMode(s.Binding, p);
+                if (mode == BindingMode.TwoWay || mode == BindingMode.OneWayToSource) s.Expression.UpdateSource();
+            }
             OnPropertyChanged(p.PropertyName);
             if (p == BindingContextProperty)
             {
@@ -200,11 +205,6 @@ namespace Xamarin.Forms
                 OnBindingContextChanged();
             }
             p.PropertyChanged?.Invoke(this, old, value);
-            if (!fromBinding && s.Expression != null)
-            {
-                var mode = EffectiveMode(s.Binding, p);
-                if (mode == BindingMode.TwoWay || mode == BindingMode.OneWayToSource) s.Expression.UpdateSource();
-            }
         }
 
         internal static BindingMode EffectiveMode(BindingBase b, BindableProperty p) => b.Mode == BindingMode.Default ? p.DefaultBindingMode : b.Mode;

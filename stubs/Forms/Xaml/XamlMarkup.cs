@@ -156,7 +156,7 @@ namespace Xamarin.Forms.Xaml
             var name = member.Substring(dot + 1);
             var f = type.GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
             if (f != null) return f.GetValue(null);
-            var p = type.GetProperty(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+            var p = type.GetProperty(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly) ?? type.GetProperty(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
             if (p != null) return p.GetValue(null);
             throw new XamlParseException($"No static member {member}", el);
         }

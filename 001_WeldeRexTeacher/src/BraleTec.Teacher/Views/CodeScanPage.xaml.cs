@@ -52,8 +52,8 @@ namespace WeldeRex.Teacher
                     Vibration.Vibrate(TimeSpan.FromMilliseconds(50));
                     if (result.ResultPoints != null && result.ResultPoints.Length > 0)
                     {
-                        var center_x = (result.ResultPoints[0].X + result.ResultPoints[2].X) / 2;
-                        var center_y = (result.ResultPoints[0].Y + result.ResultPoints[2].Y) / 2;
+                        var center_x = (result.ResultPoints[0].X + result.ResultPoints[Math.Min(2, result.ResultPoints.Length - 1)].X) / 2;
+                        var center_y = (result.ResultPoints[0].Y + result.ResultPoints[Math.Min(2, result.ResultPoints.Length - 1)].Y) / 2;
 
                         double width, height;
 

@@ -25,10 +25,12 @@ namespace WeldeRex.Teacher
 
         public void LoadMainPage()
         {
+            MainPage = new FreshNavigationContainer(FreshPageModelResolver.ResolvePageModel<ClassShowPageViewModel>());
         }
 
         public void UpdateClassList(int selId = 0)
         {
+            (MainPage as NavigationPage)?.Navigation.NavigationStack.OfType<ClassShowPage>().FirstOrDefault()?.UpdateClass(selId);
         }
 
         public void StartupFromExternal(string lessonCode)

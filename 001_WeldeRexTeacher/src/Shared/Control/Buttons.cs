@@ -88,7 +88,7 @@ namespace WeldeRex.Shared.Control
         }
     }
 
-    public class ColorChangableButton : ShapeView
+    public partial class ColorChangableButton : ShapeView
     {
         public static readonly BindableProperty CommandProperty = TapCommand.Command<ColorChangableButton>();
         public static readonly BindableProperty PressColorProperty =

@@ -198,7 +198,7 @@ namespace WeldeRex.Teacher
                             {
                                 teacherInfo = new SimpleTeacherInfo
                                 {
-                                    Id = item.teacher_id,
+                                    Id = item.teacher_id?.ToString(),
                                     Name = item.name,
                                     UserName = item.username,
                                     HeadImage = string.IsNullOrEmpty(item.head_url) ? "ding_head.png" : item.head_url
@@ -214,7 +214,7 @@ namespace WeldeRex.Teacher
                                 Points = item.points ?? 0,
                                 CourseId = item.course_id,
                                 IsNoClass = grouptByTeacherClass.Count() == 1 && string.IsNullOrEmpty(item.class_name),
-                                StudentCounts = item.student_num.Value
+                                StudentCounts = item.student_num ?? 0
                             };
 
                             if (Teacher.Id == teacherClass.TeacherInformation.Id && Teacher.Name == teacherClass.TeacherInformation.Name)

@@ -12,7 +12,9 @@ namespace WeldeRex.Teacher
     using Grid = Xamarin.Forms.Grid;
     using Label = Xamarin.Forms.Label;
 
+#if false
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class TheClassPage : ContentPage
     {
         #region datagridstyle

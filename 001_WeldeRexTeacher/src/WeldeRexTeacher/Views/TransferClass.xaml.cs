@@ -3,7 +3,7 @@ using Xamarin.Forms.Xaml;
 
 namespace WeldeRex.Teacher
 {
-    public partial class TransferClass
+    public partial class TransferClass : WeldeRex.Shared.Control.CustomPopupPage
     {
         public TransferClass()
         {

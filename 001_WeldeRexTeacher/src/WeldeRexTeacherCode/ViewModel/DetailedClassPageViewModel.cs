@@ -181,7 +181,7 @@ namespace WeldeRex.Teacher
             {
                 //解析学生列表
                 List<StudentInfo> list = JsonConvert.DeserializeObject<List<StudentInfo>>(rr.Data.ToString());
-                if (list == null)
+                if (list == null || list.Count == 0)
                 {
                     list = new List<StudentInfo>();
                     HasClass = true;

@@ -111,7 +111,7 @@ namespace WeldeRex.Teacher
                 //将服务器消息插入数据库
                 foreach (var m in messages)
                 {
-                    DbHelper.DB.InsertOrUpdate(messages).Wait();
+                    DbHelper.DB.InsertOrUpdate(m).Wait();
                 }
                 return ret;
             });

@@ -7,7 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
 
-[assembly: ExportRenderer(typeof(Entry), typeof(NoBorderEntryRenderer))]
+[assembly: ExportRenderer(typeof(WeldeRex.Teacher.NoBorderEntry), typeof(NoBorderEntryRenderer))]
 namespace WeldeRex.Teacher.Droid
 {
     public class NoBorderEntryRenderer : EntryRenderer

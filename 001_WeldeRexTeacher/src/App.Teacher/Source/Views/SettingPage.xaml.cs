@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace WeldeRex.Teacher
 {
-	public partial class SettingPage
+	public partial class SettingPage : Shared.Control.CustomPopupPage
 	{
 		private SettingPageViewModel _vm;
 		private string _defaultText = "反馈意见(最多可输入300字)";

@@ -74,6 +74,7 @@ namespace WeldeRex.Teacher
                     case "Upgrade":
                         cmd = this._vm.UpgradeClassCommand;
                         break;
+                    case "Setting": cmd = this._vm.SettingCommand; break;
                 }
                 if (cmd != null)
                 {

@@ -193,14 +193,14 @@ namespace WeldeRex.Teacher
             QRCodeValue = Teacher.Username;
         }
 
-        public ICommand ChangeNameCommand => new Command(delegate
+        public ICommand ChangeNameCommand => new Command(delegate ()
         {
             FramePageVisible = FramePageIndex.ChangeName;
             PageNameString = "修改昵称";
             OtherName = Teacher.Name;
         });
 
-        public Command ChangeUserInfoCommand => new Command(delegate
+        public Command ChangeUserInfoCommand => new Command(delegate ()
         {
             FramePageVisible = FramePageIndex.UserInformation;
             PageNameString = "个人信息";
@@ -209,7 +209,7 @@ namespace WeldeRex.Teacher
             ConfirmNewPassword = string.Empty;
         });
 
-        public Command ModifyPasswordCommand => new Command(delegate
+        public Command ModifyPasswordCommand => new Command(delegate ()
         {
             FramePageVisible = FramePageIndex.ChangePassword;
             PageNameString = "修改密码";

@@ -61,6 +61,8 @@ namespace WeldeRex.Teacher
 			}
 		}
 
+		public bool HasJiaoWu => IsDean || !string.IsNullOrEmpty(_deanId);
+
 		private bool isDean = false;
 		public bool IsDean
 		{
@@ -147,11 +149,12 @@ namespace WeldeRex.Teacher
 		{
 			IsLoading = true;
 			await Task.Run(() => {
-				LoadTeacherInfo();
-				LoadClassList();
+				LoadClassList().Wait();
+				LoadTeacherInfo().Wait();
 				if (!IsDean)
 					GetDeanId().Wait();
 			});
+			RaisePropertyChanged(nameof(HasJiaoWu));
 			CalculateTotalMessage();
 			IsLoading = false;
 		}
@@ -194,7 +197,7 @@ namespace WeldeRex.Teacher
 			}
 		}
 
-		public async void LoadTeacherInfo(bool getRole = true)
+		public async Task LoadTeacherInfo(bool getRole = true)
 		{
 			if (getRole)
 			{
@@ -228,7 +231,7 @@ namespace WeldeRex.Teacher
 			HasSchool = WeldeRexApp.LoginInfo.Actived;
 		}
 
-		public async void LoadClassList(int selId = 0)
+		public async Task LoadClassList(int selId = 0)
 		{
 			var result = await RestService.SendRequest(null, "teacher", "class_list");
 
@@ -423,6 +426,13 @@ namespace WeldeRex.Teacher
 				{
 					if (Connectivity.NetworkAccess != NetworkAccess.Internet)
 					{
+						tcs.SetResult(true);
+						return;
+					}
+					if (!IsDean)
+					{
+						_isChating = true;
+						await CoreMethods.PushPageModel<ConversationPageViewModel>(_deanId);
 						tcs.SetResult(true);
 						return;
 					}

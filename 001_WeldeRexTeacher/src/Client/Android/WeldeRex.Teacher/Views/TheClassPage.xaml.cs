@@ -11,10 +11,12 @@ namespace WeldeRex.Teacher
 {
     public partial class TheClassPage : ContentPage
     {
+#if false
         public TheClassPage()
         {
             InitializeComponent();
         }
+#endif
 
         private void InitializeComponent()
         {
@@ -281,6 +283,7 @@ namespace WeldeRex.Teacher
             AddMenuItem(0, "Rename", "名");
             AddMenuItem(8, "Transfer", "转");
             AddMenuItem(1, "Upgrade", "升");
+            AddMenuItem(7, "Setting", "设");
 
             contentGrid.Children.Add(menu);
             rootGrid.Children.Add(contentGrid);

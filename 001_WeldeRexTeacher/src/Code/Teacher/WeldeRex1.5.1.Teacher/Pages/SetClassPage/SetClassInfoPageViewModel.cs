@@ -87,7 +87,7 @@ namespace WeldeRex.Teacher
                 await CoreMethods.DisplayAlert("提示", "修改班级名成功", "确定");
                 _classDetail.ClassName=ClassName;
                 (Application.Current as App).UpdateClassList(0);
-                await ((PopupablePageModelCoreMethods)CoreMethods).PopPopupPageModel(ClassName);
+                await ((PopupablePageModelCoreMethods)CoreMethods).PopPopupPageModel(_classDetail);
             }
             else
             {

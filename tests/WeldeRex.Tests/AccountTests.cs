@@ -51,8 +51,7 @@ namespace WeldeRex.Tests
         public void AgreementSwitchesTabsAndStaysUntilAccepted()
         {
             using var app = new AppSession();
-            Assert.Contains("url=" + app.Server.Url + "/page/privacy.html", app.Run("tap 隐私政策", "show"));
-            Assert.Equal("隐私政策", PopupNavigation.Instance.PopupStack[0].FindByName<CustomWebView>("_webView").Title);
+            Assert.Contains("url=" + app.Server.Url + "/page/privacy.html title=\"隐私政策\"", app.Run("tap 隐私政策", "show"));
             Assert.Contains("url=" + app.Server.Url + "/page/agreement.html", app.Run("tap 用户服务协议", "show"));
             Assert.Contains("alert 提示: 不同意用户协议内容将无法正常使用本应用，确定退出吗？ [退出] [再想想]", app.Run("tap 不同意"));
             Assert.Contains("popup PopupWebPage", app.Run("answer 再想想", "show"));

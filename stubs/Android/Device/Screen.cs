@@ -97,6 +97,7 @@ namespace Android
             if (e is TextCell tc && !string.IsNullOrEmpty(tc.Detail)) sb.Append(" \"").Append(tc.Detail).Append('"');
             var source = e is Page ? null : Property(e, "Source");
             if (Source(source) is string file) sb.Append(' ').Append(file).Append(MissingImage(source));
+            if (e is WebView && Property(e, "Title") is string title) sb.Append(" title=\"").Append(title).Append('"');
             if (e is CheckBox cb) sb.Append(cb.IsChecked ? " [x]" : " [ ]");
             if (e is Switch sw) sb.Append(sw.IsToggled ? " on" : " off");
             if (e is Slider sl) sb.Append(" value=").Append(sl.Value);

@@ -5,19 +5,6 @@ using Xamarin.Forms;
 
 namespace WeldeRex.Teacher
 {
-    public static partial class ModelEventArgsCache
-    {
-        public static readonly PropertyChangedEventArgs Id = new(nameof(Id)), NewsDetail = new(nameof(NewsDetail)), SenderName = new(nameof(SenderName)),
-            ClassName = new(nameof(ClassName)), ToName = new(nameof(ToName)), SendTime = new(nameof(SendTime)), OPCode = new(nameof(OPCode));
-    }
-
-    public static partial class ViewModelEventArgsCache
-    {
-        public static readonly PropertyChangedEventArgs Id = ModelEventArgsCache.Id, NewsDetail = ModelEventArgsCache.NewsDetail,
-            SenderName = ModelEventArgsCache.SenderName, ClassName = ModelEventArgsCache.ClassName, ToName = ModelEventArgsCache.ToName,
-            SendTime = ModelEventArgsCache.SendTime, OPCode = ModelEventArgsCache.OPCode;
-    }
-
     // A teacher's unread count in the dean's overview: blank when there is none.
     public class DisplayNewsCountConverter : IValueConverter
     {

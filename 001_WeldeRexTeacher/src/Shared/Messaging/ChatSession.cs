@@ -1,9 +1,9 @@
+// Stand-in for the messaging SDK's chat view: it shows the session id and raises ChatBackEvent on back.
 using System;
 using Xamarin.Forms;
 
 namespace WeldeRex.Shared
 {
-    // The messaging SDK's chat view: the session it shows, and its back button.
     public class ChatSession : ContentView
     {
         public static readonly BindableProperty SessionIdProperty =

@@ -1,6 +1,6 @@
+// Plain stand-in for the app's audio player: the app plays no background music, so there is nothing to stop.
 namespace WeldeRex.Shared.Service
 {
-    // The app plays no background music yet, so there is nothing to stop.
     public class AudioManager
     {
         public static AudioManager Manager { get; } = new AudioManager();

@@ -40,16 +40,3 @@ namespace WeldeRex.Teacher
     }
 }
 
-namespace WeldeRex.Teacher
-{
-    public static partial class ModelEventArgsCache
-    {
-        public static readonly System.ComponentModel.PropertyChangedEventArgs TitleID = new(nameof(TitleID)), IsSelected = new(nameof(IsSelected)), Index = new(nameof(Index));
-    }
-
-    public static partial class ViewModelEventArgsCache
-    {
-        public static readonly System.ComponentModel.PropertyChangedEventArgs TitleID = ModelEventArgsCache.TitleID, IsSelected = ModelEventArgsCache.IsSelected,
-            Index = ModelEventArgsCache.Index;
-    }
-}

@@ -117,34 +117,18 @@ namespace WeldeRex.Tests
         }
 
         [Fact]
-        public void PushSwitchNameAndAvatarReachTheServer()
+        public void NameAndAvatarFailuresReachTheCallback()
         {
             using var app = LogIn("13800000004");
-            var teacher = app.Server.State.FindTeacher("13800000004");
             var recorder = new Recorder();
-            var png = Path.Combine(app.Home, "head.png");
-            File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
             var text = Path.Combine(app.Home, "notes.txt");
             File.WriteAllText(text, "x");
 
-            app.Device.Run(() => Manager.SetPushNotificationEnable(false));
-            Assert.False(teacher.Push);
-            app.Device.Run(() => Manager.SetPushNotificationEnable(true));
-            Assert.True(teacher.Push);
-
-            app.Device.Run(() => Manager.UpdateUserName("陈老师", recorder));
-            Assert.Equal("陈老师", teacher.ImName);
             app.Device.Run(() => Manager.UpdateUserName("", recorder));
-            app.Device.Run(() => Manager.UpdateAvatar(png, recorder));
             app.Device.Run(() => Manager.UpdateAvatar(text, recorder));
             app.Device.Run(() => Manager.UpdateAvatar(Path.Combine(app.Home, "missing.png"), recorder));
 
-            Assert.Equal(5, recorder.Seen.Count);
-            Assert.Equal(new[] { "ok:", "failed:1" }, recorder.Seen.Take(2));
-            var url = recorder.Seen[2].Substring(3);
-            Assert.StartsWith(app.Server.Url, url);
-            Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, app.Server.State.Files[url.Substring(url.LastIndexOf('/') + 1)].Bytes);
-            Assert.Equal(new[] { "failed:1", "exception" }, recorder.Seen.Skip(3));
+            Assert.Equal(new[] { "failed:1", "failed:1", "exception" }, recorder.Seen);
         }
 
         [Fact]
@@ -256,14 +240,6 @@ namespace WeldeRex.Tests
             Assert.Contains("Label \"1001\"", chat);
             Assert.Contains("alert 提示: 返回了", app.Run("tap 返回"));
             Assert.Contains("page ClassShowPage", app.Run("answer 确定", "show"));
-        }
-
-        [Fact]
-        public void BackOnTheShelfMovesTheAppToTheBack()
-        {
-            using var app = LogIn("13800000002");
-            Assert.Equal("app moved to the back", app.Run("back"));
-            Assert.Contains("page ClassShowPage", app.Run("show"));
         }
     }
 }

@@ -238,8 +238,10 @@ namespace WeldeRex.Tests
             Assert.Contains("page ConversationPage", chat);
             Assert.Contains("ChatSession [_chatSession]", chat);
             Assert.Contains("Label \"1001\"", chat);
+            GlobalData.Current.JiaoWuBadge = 1;
             Assert.Contains("alert 提示: 返回了", app.Run("tap 返回"));
             Assert.Contains("page ClassShowPage", app.Run("answer 确定", "show"));
+            Assert.Equal(0, GlobalData.Current.JiaoWuBadge);
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using FreshMvvm;
 using Rg.Plugins.Popup.Pages;
+using WeldeRex.Shared.Interface;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
@@ -18,9 +19,12 @@ namespace WeldeRex.Shared.Service
             return page is PopupPage popup ? PopupNavigation.Instance.PushAsync(popup, animate) : base.PushPage(page, model, modal, animate);
         }
 
-        // Pops the way the page was really pushed, whatever modal flag the caller passes.
-        public override Task PopPageModel(bool modal = false, bool animate = true)
-            => base.PopPageModel(CurrentPage.Navigation.ModalStack.LastOrDefault() is Page top && (top == CurrentPage || top == CurrentPage.Parent), animate);
+        // Pops the way the page was really pushed, whatever modal flag the caller passes, then tells the page model it is back.
+        public override async Task PopPageModel(bool modal = false, bool animate = true)
+        {
+            await base.PopPageModel(CurrentPage.Navigation.ModalStack.LastOrDefault() is Page top && (top == CurrentPage || top == CurrentPage.Parent), animate);
+            (CurrentPageModel.PreviousPageModel as IBackToPre)?.OnBack();
+        }
 
         public async Task PopPopupPageModel(object data = null, bool animate = true)
         {

@@ -21,7 +21,7 @@ namespace WeldeRex.Tests
                 Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("NoBorderEntry") && l.EndsWith("{NoBorderEntryRenderer: no border, ime NoExtractUi}")));
                 Assert.DoesNotContain("(missing)", screen);
             }
-            using (var app = ShelfTests.LogIn("13800000002"))
+            using (var app = AppSession.LogIn("13800000002"))
             {
                 var screen = app.Run("tap 三年级一班", "tap _menu", "tap 设", "show");
                 foreach (var name in new[] { "_soundSwitch", "_pushSwitch", "_wifiSwitch" })
@@ -55,7 +55,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void BackClosesThePopupThenThePageAndSendsTheShelfToTheBack()
         {
-            using (var app = ShelfTests.LogIn("13800000002"))
+            using (var app = AppSession.LogIn("13800000002"))
             {
                 Assert.Contains("popup SettingPage", app.Run("tap 三年级一班", "tap _menu", "tap 设", "show"));
                 var screen = app.Run("back", "show");
@@ -83,7 +83,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void CrashOnTheUiThreadReachesTheCrashStore()
         {
-            using var app = ShelfTests.LogIn("13800000002");
+            using var app = AppSession.LogIn("13800000002");
             app.Device.Post(() => throw new InvalidOperationException("强制异常"));
             Assert.Contains("error: 强制异常", app.Run(""));
             var report = app.Server.State.Exceptions.Single();

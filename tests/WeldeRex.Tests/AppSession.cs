@@ -27,6 +27,18 @@ namespace WeldeRex.Tests
             Device = Program.Launch(extParam);
         }
 
+        public static string[] LogInCommands(string phone) =>
+            new[] { "tap 同 意", @"type 输入您的账号\手机号 " + phone, "type 输入您的密码 123456", "tap dl1.png" };
+
+        // A fresh app with `phone` logged in; `before` changes the server's first state.
+        public static AppSession LogIn(string phone, Action<ServerState> before = null)
+        {
+            var app = new AppSession();
+            before?.Invoke(app.Server.State);
+            Assert.DoesNotContain("error:", app.Run(LogInCommands(phone)));
+            return app;
+        }
+
         public string Run(params string[] commands) =>
             string.Join("\n", commands.Select(Device.Execute).Where(o => o.Length > 0));
 

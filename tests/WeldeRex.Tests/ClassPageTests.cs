@@ -17,9 +17,8 @@ namespace WeldeRex.Tests
         // 李晓燕 on the page of 三年级一班 (class 101: 刘小雨 56 points, 陈子涵 42).
         internal static AppSession OpenClass(Action<ServerState> before = null)
         {
-            var app = new AppSession();
-            before?.Invoke(app.Server.State);
-            app.Run("tap 同 意", @"type 输入您的账号\手机号 13800000002", "type 输入您的密码 123456", "tap dl1.png", "tap 三年级一班");
+            var app = AppSession.LogIn("13800000002", before);
+            app.Run("tap 三年级一班");
             return app;
         }
 

@@ -18,9 +18,8 @@ namespace WeldeRex.Tests
         // Logs the dean in and opens the overview from the shelf's 教务 button.
         static AppSession Overview(System.Action<ServerState> before = null)
         {
-            var app = new AppSession();
-            before?.Invoke(app.Server.State);
-            app.Run("tap 同 意", @"type 输入您的账号\手机号 13800000001", "type 输入您的密码 123456", "tap dl1.png", "tap jiaowuguanli.png");
+            var app = AppSession.LogIn("13800000001", before);
+            app.Run("tap jiaowuguanli.png");
             return app;
         }
 

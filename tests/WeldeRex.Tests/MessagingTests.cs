@@ -20,8 +20,6 @@ namespace WeldeRex.Tests
     [Collection("app")]
     public class MessagingTests
     {
-        const string Account = @"type 输入您的账号\手机号 ";
-
         sealed class Recorder : IMessageObserver, IRequestCallback
         {
             public readonly List<string> Seen = new List<string>();
@@ -77,24 +75,14 @@ namespace WeldeRex.Tests
             }
         }
 
-        static string[] LogInCommands(string phone) => new[] { "tap 同 意", Account + phone, "type 输入您的密码 123456", "tap dl1.png" };
-
         static IMessagingManager Manager => DependencyService.Get<IMessagingManager>();
-
-        static AppSession LogIn(string phone)
-        {
-            var app = new AppSession();
-            var output = app.Run(LogInCommands(phone));
-            Assert.DoesNotContain("error:", output);
-            return app;
-        }
 
         static int Id(AppSession app, string phone) => app.Server.State.FindTeacher(phone).Id;
 
         [Fact]
         public void PollingDeliversEachNotificationOnTheUiThreadUntilLogout()
         {
-            using var app = LogIn("13800000004");
+            using var app = AppSession.LogIn("13800000004");
             var recorder = new Recorder();
             app.Device.Run(() => Manager.MessageObserver = recorder);
             app.Run("wait 5");
@@ -119,7 +107,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void NameAndAvatarFailuresReachTheCallback()
         {
-            using var app = LogIn("13800000004");
+            using var app = AppSession.LogIn("13800000004");
             var recorder = new Recorder();
             var text = Path.Combine(app.Home, "notes.txt");
             File.WriteAllText(text, "x");
@@ -134,7 +122,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void ObserverDispatchesServerNotificationsBySubType()
         {
-            using var app = LogIn("13800000004");
+            using var app = AppSession.LogIn("13800000004");
             var id = Id(app, "13800000004");
             var events = new List<string>();
             var observer = new ServerMessageObserver();
@@ -175,10 +163,10 @@ namespace WeldeRex.Tests
         [Fact]
         public void ADeleteRequestReachesTheDeanAndTheDecisionReloadsTheRequestersShelf()
         {
-            using var dean = LogIn("13800000001");
+            using var dean = AppSession.LogIn("13800000001");
             Assert.Equal(1, GlobalData.Current.JiaoWuBadge);
             using var teacher = new HostProcess(dean.Server.Url);
-            var shelf = teacher.Run(LogInCommands("13800000002").Append("show").ToArray());
+            var shelf = teacher.Run(AppSession.LogInCommands("13800000002").Append("show").ToArray());
             Assert.Contains("Label [ClassLabel] \"三年级一班\"", shelf);
             Assert.Contains("alert 提示: 班级删除申请提交成功，等待教务长处理",
                 teacher.Run("tap 三年级一班", "tap _menu", "tap Delete", "tap 确认"));
@@ -202,7 +190,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void AServerMessageAppearsInTheOpenMessageListAndIsStoredLocally()
         {
-            using var app = LogIn("13800000001");
+            using var app = AppSession.LogIn("13800000001");
             app.Run("tap jiaowuguanli.png", "tap educationalNews.png");
             var message = app.Server.State.AddMessage(Id(app, "13800000001"), "放假通知", "下周一放假");
             Assert.DoesNotContain("放假通知", app.Run("wait 4", "show"));
@@ -215,7 +203,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void StoppingOrActivatingTheAccountRefreshesLoginInfoAndTheShelf()
         {
-            using var app = LogIn("13800000002");
+            using var app = AppSession.LogIn("13800000002");
             var id = Id(app, "13800000002");
             Assert.Contains("ding_tianjia.png", app.Run("show"));
 
@@ -233,7 +221,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void TheChatWithTheDeanOpensFromTheJiaoWuButtonAndBackReturns()
         {
-            using var app = LogIn("13800000002");
+            using var app = AppSession.LogIn("13800000002");
             var chat = app.Run("tap jiaowuguanli.png", "show");
             Assert.Contains("page ConversationPage", chat);
             Assert.Contains("ChatSession [_chatSession]", chat);

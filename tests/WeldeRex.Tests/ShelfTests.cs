@@ -10,14 +10,6 @@ namespace WeldeRex.Tests
     [Collection("app")]
     public class ShelfTests
     {
-        internal static AppSession LogIn(string phone, System.Action<Server.ServerState> before = null)
-        {
-            var app = new AppSession();
-            before?.Invoke(app.Server.State);
-            app.Run("tap 同 意", @"type 输入您的账号\手机号 " + phone, "type 输入您的密码 123456", "tap dl1.png");
-            return app;
-        }
-
         internal static ClassShowPageViewModel Shelf() =>
             (ClassShowPageViewModel)Application.Current.MainPage.Navigation.NavigationStack[0].BindingContext;
 
@@ -26,7 +18,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void DeanShelfShowsHeaderBadgeAndCardsAndOpensInfoAndClass()
         {
-            using var app = LogIn("13800000001");
+            using var app = AppSession.LogIn("13800000001");
             var screen = app.Run("show");
 
             Assert.Contains("page ClassShowPage", screen);
@@ -49,26 +41,26 @@ namespace WeldeRex.Tests
         [Fact]
         public void TeacherWithoutClassesOrTeamSeesTheHint()
         {
-            using (var app = LogIn("13800000004"))
+            using (var app = AppSession.LogIn("13800000004"))
             {
                 var screen = app.Run("show");
                 Assert.Contains("Label \"目前还没有班级哦~\" (tap)", screen);
                 Assert.Contains("Label \"老师\"", screen);
                 Assert.Contains("jiaowuguanli.png (tap)", screen); // a teacher with a dean: the chat with the dean (issue 11)
             }
-            using (var app = LogIn("13800000003", s => s.Classes.RemoveAll(c => c.TeacherId == 1003)))
+            using (var app = AppSession.LogIn("13800000003", s => s.Classes.RemoveAll(c => c.TeacherId == 1003)))
                 Assert.Contains("Label \"目前还没加入教务群哟~\" (tap)", app.Run("show"));
         }
 
         [Fact]
         public void ShelfOrderIsRankingThenIdReversed()
         {
-            using (var app = LogIn("13800000002"))
+            using (var app = AppSession.LogIn("13800000002"))
             {
                 var screen = app.Run("show");
                 Assert.True(At(screen, "三年级二班") < At(screen, "三年级一班"));
             }
-            using (var app = LogIn("13800000002", s => s.Student(2003).Points = 500))
+            using (var app = AppSession.LogIn("13800000002", s => s.Student(2003).Points = 500))
             {
                 var screen = app.Run("show");
                 Assert.True(At(screen, "三年级一班") < At(screen, "三年级二班"));
@@ -78,7 +70,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void CreateClassReloadsTheShelfWithTheNewClassSelected()
         {
-            using var app = LogIn("13800000002");
+            using var app = AppSession.LogIn("13800000002");
             Assert.Contains("popup TeacherCreateClass", app.Run("tap ding_tianjia.png", "show"));
             Assert.Contains("SfPicker [_sfp2] selected=\"3\"", app.Run("type 请输入班级名称  三年级三班 ", "select _sfp1 Sailing", "select _sfp2 3", "show"));
             var confirm = app.Run("tap baocun.png");
@@ -95,7 +87,7 @@ namespace WeldeRex.Tests
         [Fact]
         public void ClassNameIsCheckedBeforeAsking()
         {
-            using var app = LogIn("13800000002");
+            using var app = AppSession.LogIn("13800000002");
             app.Run("tap ding_tianjia.png");
             Assert.Contains("alert 错误: 名称不能为空", app.Run("type 请输入班级名称", "tap baocun.png"));
             Assert.Contains("alert 错误: 名称不能超过10个字", app.Run("answer 确定", "type 请输入班级名称 一二三四五六七八九十一", "tap baocun.png"));

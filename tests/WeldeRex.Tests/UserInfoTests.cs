@@ -13,7 +13,7 @@ namespace WeldeRex.Tests
     {
         static AppSession OpenInfo(string phone = "13800000002")
         {
-            var app = ShelfTests.LogIn(phone);
+            var app = AppSession.LogIn(phone);
             app.Run("tap _headImgae");
             return app;
         }
@@ -123,7 +123,7 @@ namespace WeldeRex.Tests
         }
             static AppSession OpenSettings(string phone = "13800000002")
         {
-            var app = ShelfTests.LogIn(phone);
+            var app = AppSession.LogIn(phone);
             app.Run("tap 三年级一班", "tap _menu", "tap 设");
             return app;
         }

@@ -355,7 +355,7 @@ namespace WeldeRex.Server
         {
             var t = S.FindTeacher(Arg("account"));
             if (t == null)
-                return "";
+                throw new Refusal("该老师不存在");
             var team = S.TeamOf(t);
             return new { id = t.Id.ToString(), name = t.Name, head_url = t.HeadUrl, tip = team == null ? "" : "已加入" + team.Name };
         }
@@ -704,6 +704,7 @@ namespace WeldeRex.Server
         object ImLogin()
         {
             Me.ImOnline = true;
+            S.Pending.Remove(Me.Id); // notifications are queued from the IM login on
             return new { id = Me.Id.ToString(), name = Me.ImName ?? Me.Name, avatar = Me.HeadUrl };
         }
 

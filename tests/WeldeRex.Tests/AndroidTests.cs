@@ -20,10 +20,15 @@ namespace WeldeRex.Tests
                 var screen = app.Run("tap 同 意", "show");
                 Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("NoBorderEntry") && l.EndsWith("{NoBorderEntryRenderer: no border, ime NoExtractUi}")));
                 Assert.DoesNotContain("(missing)", screen);
+                Assert.Contains("AnimateGridButton {AnimatableButtonEffect: touch}", screen);
+                Assert.Contains("held: AnimateGridButton scale=0.95 {AnimatableButtonEffect: touch}", app.Run("press zc1.png"));
             }
             using (var app = AppSession.LogIn("13800000002"))
             {
-                var screen = app.Run("tap 三年级一班", "tap _menu", "tap 设", "show");
+                Assert.Contains("held: ColorChangableButton [Rename] color=#FFFF9D25 {AnimatableButtonEffect: touch}", app.Run("tap 三年级一班", "tap _menu", "press 名"));
+                Assert.Contains("ColorChangableButton [Rename] color=#FF3D3BD2 {AnimatableButtonEffect: touch}", app.Run("back", "tap _menu", "show"));
+                var screen = app.Run("tap 设", "show");
+                Assert.Single(screen.Split('\n'), l => l.StartsWith("popup SettingPage"));
                 foreach (var name in new[] { "_soundSwitch", "_pushSwitch", "_wifiSwitch" })
                     Assert.Contains($"Switch [{name}] on {{ChangeColorSwitchEffect: track on #45BEF3 off #D4D4D4, thumb Multiply #FFFFFF}}", screen);
                 screen = app.Run("tap 联系我们", "show");
@@ -66,7 +71,11 @@ namespace WeldeRex.Tests
                 Assert.StartsWith("app moved to the back\npage ClassShowPage", output);
             }
             using (var app = new AppSession())
+            {
+                app.Run("tap 不同意", "back");
+                Assert.DoesNotContain("alert", app.Run("show")); // back cancels the open alert
                 Assert.Contains("activity finished", app.Run("tap 同 意", "back"));
+            }
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace WeldeRex.Tests
             List<string> ids = null;
             GlobalData.Current.UserUpdated += (classId, students) => ids = students.ToList();
 
-            InOrder(app.Run("swipe 刘小雨", "show"), "Label \"刘小雨\"", "AnimateGridButton (tap)", Ring, "AnimateGridButton (tap)", Delete, "Label \"陈子涵\"");
+            InOrder(app.Run("swipe 刘小雨", "show"), "Label \"刘小雨\"", "AnimateGridButton {AnimatableButtonEffect: touch}", Ring, "AnimateGridButton {AnimatableButtonEffect: touch}", Delete, "Label \"陈子涵\"");
             Assert.Contains("alert 提示: 您确定要从班级中移除该同学？删除后再次加入班级需要重新开卡 [确定] [取消]", app.Run("tap " + Delete));
             Assert.Contains("Label \"刘小雨\"", app.Run("answer 取消", "show"));
 

@@ -164,7 +164,9 @@ namespace WeldeRex.Tests
             Assert.Contains("alert: 请输入正确的手机号！", app.Run("type 请输入老师手机号 12345"));
             Assert.Contains("alert: 该老师已在本教务组", app.Run("answer 确定", "type 请输入老师手机号 13800000002", "tap 添加"));
 
-            var found = app.Run("answer 确定", "type 请输入老师手机号 13800000003", "show");
+            Assert.Contains("alert: 该老师不存在", app.Run("answer 确定", "type 请输入老师手机号 13800000003", "type 请输入老师手机号 13912345678"));
+            Assert.DoesNotContain("王建国", app.Run("answer 确定", "show"));
+            var found = app.Run("type 请输入老师手机号 13800000003", "show");
             Assert.Contains("Label \"姓名：王建国\"", found);
             Assert.Contains("alert: 老师添加成功！", app.Run("tap 添加"));
             Assert.Equal(1, app.Server.State.Teacher(1003).TeamId);
@@ -227,12 +229,14 @@ namespace WeldeRex.Tests
         [Fact]
         public void ApproveADeleteRequestRemovesTheClassEverywhere()
         {
-            using var app = Overview(s => s.Requests.Add(new AdminRequest
+            using var app = Overview(s =>
             {
-                Id = 2, OpCode = 3, TeacherId = 1002, TeamId = 1, ClassId = 101, ClassName = "三年级一班", SendTime = ServerState.Now, Status = RequestStatus.Pending
-            }));
-            app.Run("tap educationalNews.png");
+                s.Requests.Add(new AdminRequest { Id = 2, OpCode = 3, TeacherId = 1002, TeamId = 1, ClassId = 101, ClassName = "三年级一班", SendTime = ServerState.Now, Status = RequestStatus.Pending });
+                s.Notify(1001, "ClassAdmin", "2"); // sent while the dean was logged out: the list below already holds it
+            });
+            app.Run("tap educationalNews.png", "wait 5");
             Assert.Equal(3, GlobalData.Current.AdminRequestBadge);
+            Assert.Single(app.Run("show").Split('\n'), l => l.Contains("李晓燕请求将三年级一班班级删除"));
 
             var after = app.Run("tap 李晓燕请求将三年级一班班级删除", "tap yes.png", "show");
             Assert.DoesNotContain("三年级一班", after.Substring(At(after, "popup EducationalInformation")));

@@ -113,6 +113,7 @@ namespace WeldeRex.Tests
             using var app = OpenClass();
             var screen = app.Run("tap 刘小雨", "show");
             InOrder(screen, "page StudentSailingPage", "Label \"刘小雨\"", "Label \"Sailing-1\"", "CachedImage u1.png", "CachedImage ux2.png", "CachedImage u3.png", "CachedImage u16.png");
+            Assert.DoesNotContain("(missing)", screen);
 
             Assert.Contains("alert 提示: 此单元还未学习 [确定]", app.Run("tap u3.png"));
             InOrder(app.Run("answer 确定", "tap u1.png", "show"), "modal UnitInformationPage", "Label \"Unit 1\"");
@@ -128,6 +129,7 @@ namespace WeldeRex.Tests
             InOrder(screen, "modal UnitInformationPage", "Label \"Unit 2\"",
                 "mokuaikuang.png", "Label \"电子书\"", "xx2.png", "Label \"情景剧\"", "xx1.png", "Label \"口语动画\"", "xx0.png", "Label \"球球乐园\"", "xx3.png",
                 "Label \"单词\"", "xx2.png", "mokuaikuang_gray.png", "Label \"真人秀\"");
+            Assert.DoesNotContain("(missing)", screen);
             Assert.False(app.Server.State.Student(2001).Units.Single(u => u.Order == 2).HasNew);
 
             screen = app.Run("tap t_fanhuihei.png", "show");

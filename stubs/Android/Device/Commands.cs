@@ -11,6 +11,8 @@ namespace Android
 {
     public sealed partial class Device
     {
+        const double LongPress = 0.6;
+
         // Runs one command line and returns what the device printed (with anything printed since the last command).
         public string Execute(string commandLine)
         {
@@ -27,13 +29,13 @@ namespace Android
                     Print(Invoke(Render));
                     break;
                 case "tap": if (!NativeTouch(arg, 0.1)) Run(() => Tap(arg)); break;
-                case "press": if (!NativeTouch(arg, 0.6)) Print("nothing to press: " + arg); break;
+                case "press": if (!NativeTouch(arg, LongPress)) Print("nothing to press: " + arg); break;
                 case "swipe": Run(() => Swipe(arg)); break;
                 case "type": Run(() => TypeText(arg)); break;
                 case "check": Run(() => Check(arg)); break;
                 case "scan": Run(() => Scan(arg)); break;
                 case "answer": Run(() => Answer(arg)); break;
-                case "back": Run(() => Activity?.OnBackPressed()); break;
+                case "back": Run(Back); break;
                 case "intent": Run(() => Activity?.PerformNewIntent(new Intent().PutExtra("ext_param", arg))); break;
                 case "wait":
                     if (!double.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) Print("usage: wait SECONDS");
@@ -106,6 +108,13 @@ namespace Android
             if (e is CheckBox cb) cb.IsChecked = !cb.IsChecked;
             else if (e is Switch sw) sw.IsToggled = !sw.IsToggled;
             else Print("not a check box or switch: " + target);
+        }
+
+        // Back cancels an open alert or action sheet (dismisses one with no cancel button); else it reaches the activity.
+        void Back()
+        {
+            if (Alerts.Open.LastOrDefault() is AlertRequest alert) alert.Answer(alert.Cancel);
+            else Activity?.OnBackPressed();
         }
 
         void Answer(string button)

@@ -1,6 +1,6 @@
 // The device's native side: after each command every shown element gets its renderer (and its effects attach); `show`
 // marks each element taken by one of the app's renderers or effects with the native state they set, and images whose
-// file the app lacks; `tap` and `press` (long press) touch a view that listens for touches: finger down, held, up.
+// file the app lacks; `tap` and `press` (long press) touch a view that listens for touches: finger down, held (`press` prints the view while held), up.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,6 +108,7 @@ namespace Android
         bool NativeTouch(string target, double holdSeconds)
         {
             View view = null;
+            Element touched = null;
             var missing = false;
             RunRaw(() =>
             {
@@ -116,12 +117,14 @@ namespace Android
                 for (var n = node; n != null && view == null; n = n.Parent)
                 {
                     view = new[] { NativeViews.Get(n.Element)?.NativeControl, NativeViews.Get(n.Element) }.FirstOrDefault(x => x?.ListensToTouch == true);
+                    touched = n.Element;
                     if (IsTappable(n.Element) || n.Element.GetType().GetMethod("NotifyItemTapped") != null) break;
                 }
             });
             if (view == null) return missing;
             RunRaw(() => view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, (long)Now.TotalMilliseconds)));
             AdvanceClock(TimeSpan.FromSeconds(holdSeconds));
+            if (holdSeconds >= LongPress) RunRaw(() => Print("held: " + Describe(touched)));
             RunRaw(() => view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, (long)Now.TotalMilliseconds)));
             AdvanceClock(TimeSpan.FromSeconds(0.4));
             Settle();

@@ -2,6 +2,7 @@
 // views, and finding targets in it for the commands.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -102,6 +103,8 @@ namespace Android
             if (e is Switch sw) sb.Append(sw.IsToggled ? " on" : " off");
             if (e is Slider sl) sb.Append(" value=").Append(sl.Value);
             if (e is ProgressBar pb) sb.Append(" progress=").Append(pb.Progress);
+            if (e is XFShapeView.ShapeView shape && !shape.Color.IsDefault) sb.Append(" color=").Append(shape.Color.ToHex());
+            if (e is VisualElement scaled && scaled.Scale != 1) sb.Append(" scale=").Append(scaled.Scale.ToString(CultureInfo.InvariantCulture));
             if (e is Syncfusion.SfPicker.XForms.SfPicker picker) sb.Append(" selected=\"").Append(picker.SelectedItem).Append('"');
             if (e is ZXing.Net.Mobile.Forms.ZXingBarcodeImageView z && z.Matrix != null) sb.Append(" qr=\"").Append(z.EncodedValue).Append("\" ").Append(z.Matrix.Width).Append('x').Append(z.Matrix.Height);
             if (IsTappable(e)) sb.Append(" (tap)");

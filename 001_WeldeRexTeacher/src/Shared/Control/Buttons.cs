@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Input;
 using FFImageLoading.Forms;
+using WeldeRex.Shared.Effect;
+using WeldeRex.Shared.Interface;
 using Xamarin.Forms;
 using XFShapeView;
 
@@ -12,12 +14,11 @@ namespace WeldeRex.Shared.Control
 
         public static BindableProperty Parameter<T>() => BindableProperty.Create("CommandParameter", typeof(object), typeof(T));
 
-        public static void Attach(View view, Action tapped)
-        {
-            var tap = new TapGestureRecognizer();
-            tap.Tapped += (sender, e) => tapped();
-            view.GestureRecognizers.Add(tap);
-        }
+        // The scale a pressed button shrinks to.
+        public const double PressedScale = 0.95;
+
+        // The platform's AnimatableButtonEffect reports the button's touches to it (IAnimatableTouch).
+        public static void Attach(View view) => view.Effects.Add(new AnimatableButtonEffect());
 
         public static void Run(ICommand command, object parameter)
         {
@@ -26,14 +27,14 @@ namespace WeldeRex.Shared.Control
         }
     }
 
-    public class AnimateGridButton : Grid
+    public class AnimateGridButton : Grid, IAnimatableTouch
     {
         public static readonly BindableProperty CommandProperty = TapCommand.Command<AnimateGridButton>();
         public static readonly BindableProperty CommandParameterProperty = TapCommand.Parameter<AnimateGridButton>();
 
         public AnimateGridButton()
         {
-            TapCommand.Attach(this, OnTapped);
+            TapCommand.Attach(this);
         }
 
         public event EventHandler Tapped;
@@ -50,21 +51,26 @@ namespace WeldeRex.Shared.Control
             set => SetValue(CommandParameterProperty, value);
         }
 
-        private void OnTapped()
+        public void TouchesBegan() => Scale = TapCommand.PressedScale;
+
+        public void TouchesEnded(Element sender)
         {
+            TouchesCancelled();
             Tapped?.Invoke(this, EventArgs.Empty);
             TapCommand.Run(Command, CommandParameter);
         }
+
+        public void TouchesCancelled() => Scale = 1;
     }
 
-    public class AnimateImageButton : CachedImage
+    public class AnimateImageButton : CachedImage, IAnimatableTouch
     {
         public static readonly BindableProperty CommandProperty = TapCommand.Command<AnimateImageButton>();
         public static readonly BindableProperty CommandParameterProperty = TapCommand.Parameter<AnimateImageButton>();
 
         public AnimateImageButton()
         {
-            TapCommand.Attach(this, OnTapped);
+            TapCommand.Attach(this);
         }
 
         public event EventHandler Tapped;
@@ -81,22 +87,29 @@ namespace WeldeRex.Shared.Control
             set => SetValue(CommandParameterProperty, value);
         }
 
-        private void OnTapped()
+        public void TouchesBegan() => Scale = TapCommand.PressedScale;
+
+        public void TouchesEnded(Element sender)
         {
+            TouchesCancelled();
             Tapped?.Invoke(this, EventArgs.Empty);
             TapCommand.Run(Command, CommandParameter);
         }
+
+        public void TouchesCancelled() => Scale = 1;
     }
 
-    public partial class ColorChangableButton : ShapeView
+    public partial class ColorChangableButton : ShapeView, IAnimatableTouch
     {
         public static readonly BindableProperty CommandProperty = TapCommand.Command<ColorChangableButton>();
         public static readonly BindableProperty PressColorProperty =
             BindableProperty.Create(nameof(PressColor), typeof(Color), typeof(ColorChangableButton), Color.Default);
 
+        private Color? _releasedColor;
+
         public ColorChangableButton()
         {
-            TapCommand.Attach(this, OnTapped);
+            TapCommand.Attach(this);
         }
 
         public event EventHandler Tapped;
@@ -113,10 +126,25 @@ namespace WeldeRex.Shared.Control
             set => SetValue(PressColorProperty, value);
         }
 
-        private void OnTapped()
+        public void TouchesBegan()
         {
+            _releasedColor = Color;
+            if (!PressColor.IsDefault) Color = PressColor;
+            Scale = ScaleFactor;
+        }
+
+        public void TouchesEnded(Element sender)
+        {
+            TouchesCancelled();
             Tapped?.Invoke(this, EventArgs.Empty);
             TapCommand.Run(Command, null);
+        }
+
+        public void TouchesCancelled()
+        {
+            if (_releasedColor != null) Color = _releasedColor.Value;
+            _releasedColor = null;
+            Scale = 1;
         }
     }
 }

@@ -1,6 +1,7 @@
 // The device's native side: after each command every shown element gets its renderer (and its effects attach); `show`
 // marks each element taken by one of the app's renderers or effects with the native state they set, and images whose
-// file the app lacks; `tap` and `press` (long press) touch a view that listens for touches: finger down, held (`press` prints the view while held), up.
+// file the app lacks; `tap` and `press` (long press) touch a view that listens for touches: finger down, held, up
+// (`press` prints the view while held).
 using System;
 using System.Collections.Generic;
 using System.IO;

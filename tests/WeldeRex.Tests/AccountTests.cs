@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -26,6 +27,7 @@ namespace WeldeRex.Tests
             Assert.DoesNotContain("alert", output);
             Assert.DoesNotContain("error:", output);
             Assert.True(Online(app, "13800000001"));
+            Assert.DoesNotContain("123456", File.ReadAllText(Path.Combine(app.Home, "preferences.json")));
             using var next = Program.Launch();
             var screen = next.Execute("show");
             Assert.Contains("NoBorderEntry \"13800000001\"", screen);

@@ -46,9 +46,11 @@ namespace WeldeRex.Tests
             grid.LongPressed += (s, e) => longPresses++;
             grid.SingleTapped += (s, e) => taps++;
             app.Run("tap 同 意");
-            app.Device.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = new StackLayout { Children = { grid, new Image { Source = "nosuch.png" } } } }));
+            var slider = new TrackableSlider { ThumbColor = Color.Red, BarColor = Color.Orange };
+            app.Device.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = new StackLayout { Children = { grid, new Image { Source = "nosuch.png" }, slider } } }));
 
             var screen = app.Run("show");
+            Assert.Contains("TrackableSlider value=0 {TrackableSliderRenderer: thumb Multiply #FF0000, bar Multiply #FFA500}", screen); // colours set before the renderer
             Assert.Contains("GestrueRecognizerGrid [_grid] {GestrueRecognizerGridRenderer: touch}", screen);
             Assert.Contains("Image nosuch.png (missing)", screen);
             app.Run("press 按住");

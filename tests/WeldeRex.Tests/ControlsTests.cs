@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using WeldeRex.Shared.Control;
 using WeldeRex.Shared.Effect;
@@ -344,7 +345,16 @@ namespace WeldeRex.Tests
             Assert.Equal(Color.Blue, dot.Color);
             Assert.Equal(30 - 2 * 2 - 4, dot.WidthRequest);
             Assert.Null(plain[1].Content);
+
+            var closed = ShowAndDropARadioButton();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(closed.IsAlive); // no group keeps the button of a closed page
         }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static WeakReference ShowAndDropARadioButton() => new WeakReference(Show(new RadioButton { WidthRequest = 30, HeightRequest = 30 }));
 
         static object TextCell()
         {
@@ -381,6 +391,14 @@ namespace WeldeRex.Tests
             view.SelectItem("一班");
             view.SelectItem("二班");
             Assert.True(view.ItemIsSelected("一班") && view.ItemIsSelected(strip.Children[1]));
+
+            var next = new ObservableCollection<string> { "五班", "六班" };
+            view.ItemsSource = next;
+            Assert.Equal(new[] { "五班", "六班" }, strip.Children.Select(v => ((Label)v).Text));
+            next.Move(1, 0);
+            Assert.Equal(new[] { "五班", "六班" }, strip.Children.Select(v => ((Label)v).Text).OrderBy(t => t, StringComparer.Ordinal));
+            next.Clear();
+            Assert.Empty(strip.Children);
         }
 
         [Fact]

@@ -28,6 +28,7 @@ namespace WeldeRex.Tests
             Assert.Contains("CircleBadge", screen);
             Assert.Equal(1, GlobalData.Current.JiaoWuBadge);
             Assert.Equal(RoleType.JiaoWuTeacher, LoginInfo.RoleType);
+            Assert.Equal("3", LoginInfo.Role); // a new login (LoginInfo.Update) sends the dean's role
             Assert.Contains("Label \"一中教务组\"", screen);
             Assert.Contains("Label [ClassLabel] \"五年级一班\" (tap)", screen);
             Assert.Contains("Label \"0名学生\"", screen);

@@ -85,8 +85,12 @@ namespace WeldeRex.Tests
             InOrder(screen, "popup AddStudentPage", "CustomEntry \"13900000006\"", "Label \"姓名：吴思远\"");
 
             Assert.Equal(2, app.Run("tap 扫一扫", "show").Split("popup ").Length - 1);
+            var scanLine = PopupNavigation.Instance.PopupStack.Last().FindByName<View>("_scanLine");
             screen = app.Run("tap close_circle.png", "show");
             Assert.DoesNotContain("CodeScanPage", screen);
+            var stopped = AbsoluteLayout.GetLayoutBounds(scanLine);
+            app.Run("wait 1");
+            Assert.Equal(stopped, AbsoluteLayout.GetLayoutBounds(scanLine)); // the scan line's animation ended with the page
             Assert.Contains("popup AddStudentPage", screen);
             Assert.Contains("no scanner on screen", app.Run("scan 13900000006"));
         }

@@ -238,6 +238,11 @@ namespace Xamarin.Forms
                 return false;
             });
         }
+
+        public static bool AbortAnimation(this IAnimatable self, string handle)
+        {
+            lock (_running) return _running.Remove((self, handle));
+        }
     }
 
     [TypeConverter(typeof(BrushTypeConverter))]

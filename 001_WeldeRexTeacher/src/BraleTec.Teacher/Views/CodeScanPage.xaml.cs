@@ -102,6 +102,7 @@ namespace WeldeRex.Teacher
         {
             base.OnDisappearing();
             zxing.IsScanning = false;
+            _scanLine.AbortAnimation("scanLineMoving");
         }
 
         private void Container_SizeChanged(object sender, EventArgs e)

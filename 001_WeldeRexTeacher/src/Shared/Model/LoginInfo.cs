@@ -24,7 +24,7 @@ namespace WeldeRex.Shared.Model
         public bool Actived { get; set; }
         public string Token { get; set; }
 
-        public static string Role => ((int)RoleType.GeneralTeacher).ToString();
+        public static string Role => ((int)RoleType).ToString();
 
         public static RoleType RoleType { get; set; } = RoleType.GeneralTeacher;
 

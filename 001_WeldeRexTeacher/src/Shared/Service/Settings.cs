@@ -24,8 +24,8 @@ namespace WeldeRex.Shared.Service
 
         public static string LastPassword
         {
-            get => Preferences.Get(nameof(LastPassword), string.Empty);
-            set => Preferences.Set(nameof(LastPassword), value);
+            get => SecureStorage.GetAsync(nameof(LastPassword)).Result ?? string.Empty;
+            set => SecureStorage.SetAsync(nameof(LastPassword), value).Wait();
         }
 
         public static bool ShownUserAgreement

@@ -9,8 +9,9 @@ namespace WeldeRex.Teacher
 {
     public class RadioButton : ShapeView
     {
-        static List<RadioButton> defaultGroup = new List<RadioButton>();
-        static Dictionary<string, List<RadioButton>> radioGroups = new Dictionary<string, List<RadioButton>>();
+        // Weak references: a group must not keep the buttons of closed pages alive.
+        static List<WeakReference<RadioButton>> defaultGroup = new List<WeakReference<RadioButton>>();
+        static Dictionary<string, List<WeakReference<RadioButton>>> radioGroups = new Dictionary<string, List<WeakReference<RadioButton>>>();
         Xamarin.Forms.TapGestureRecognizer tapRecognizer;
         public event EventHandler<bool> CheckChanged;
         public static readonly BindableProperty CheckedCommandParameterProperty =
@@ -49,7 +50,8 @@ namespace WeldeRex.Teacher
             tapRecognizer = new TapGestureRecognizer();
             tapRecognizer.Tapped += OnTapRecognizerTapped;
             GestureRecognizers.Add(tapRecognizer);
-            defaultGroup.Add(this);
+            defaultGroup.RemoveAll(r => !r.TryGetTarget(out _));
+            defaultGroup.Add(new WeakReference<RadioButton>(this));
         }
 
         public object CheckedCommandParameter
@@ -112,7 +114,7 @@ namespace WeldeRex.Teacher
             {
                 var groupName = radioButton.GroupName;
 
-                List<RadioButton> radioGroup = null;
+                List<WeakReference<RadioButton>> radioGroup = null;
 
                 if (string.IsNullOrEmpty(groupName))
                 {
@@ -123,8 +125,8 @@ namespace WeldeRex.Teacher
                     radioGroup = radioGroups[groupName];
                 }
 
-                foreach (RadioButton button in radioGroup)
-                    if (!ReferenceEquals(button, radioButton))
+                foreach (var reference in radioGroup)
+                    if (reference.TryGetTarget(out var button) && !ReferenceEquals(button, radioButton))
                         button.IsChecked = false;
 
                 radioButton.Content = radioButton._innerCircle;
@@ -165,12 +167,12 @@ namespace WeldeRex.Teacher
             // Remove from the old group either the default or a name-identified one
             if (string.IsNullOrEmpty(oldGroupName))
             {
-                defaultGroup.Remove(radioButton);
+                defaultGroup.RemoveAll(r => !r.TryGetTarget(out var button) || button == radioButton);
             }
             else
             {
-                List<RadioButton> oldRadioGroup = radioGroups[oldGroupName];
-                oldRadioGroup.Remove(radioButton);
+                List<WeakReference<RadioButton>> oldRadioGroup = radioGroups[oldGroupName];
+                oldRadioGroup.RemoveAll(r => !r.TryGetTarget(out var button) || button == radioButton);
 
                 if (oldRadioGroup.Count == 0)
                     radioGroups.Remove(oldGroupName);
@@ -179,11 +181,11 @@ namespace WeldeRex.Teacher
             // Add to the new group either the default or a name-identified one
             if (string.IsNullOrEmpty(newGroupName))
             {
-                defaultGroup.Add(radioButton);
+                defaultGroup.Add(new WeakReference<RadioButton>(radioButton));
             }
             else
             {
-                List<RadioButton> newRadioGroup = null;
+                List<WeakReference<RadioButton>> newRadioGroup = null;
 
                 if (radioGroups.ContainsKey(newGroupName))
                 {
@@ -191,11 +193,12 @@ namespace WeldeRex.Teacher
                 }
                 else
                 {
-                    newRadioGroup = new List<RadioButton>();
+                    newRadioGroup = new List<WeakReference<RadioButton>>();
                     radioGroups.Add(newGroupName, newRadioGroup);
                 }
 
-                newRadioGroup.Add(radioButton);
+                newRadioGroup.RemoveAll(r => !r.TryGetTarget(out _));
+                newRadioGroup.Add(new WeakReference<RadioButton>(radioButton));
             }
         }
 

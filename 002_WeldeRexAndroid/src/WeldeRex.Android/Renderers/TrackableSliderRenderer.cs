@@ -33,6 +33,10 @@ namespace WeldeRex.Shared.Android.Renderers
             if (e.NewElement != null)
             {
                 e.NewElement.PropertyChanged += Element_PropertyChanged;
+                if (!(e.NewElement as TrackableSlider).ThumbColor.IsDefault)
+                    Element_PropertyChanged(e.NewElement, new PropertyChangedEventArgs("ThumbColor"));
+                if (!(e.NewElement as TrackableSlider).BarColor.IsDefault)
+                    Element_PropertyChanged(e.NewElement, new PropertyChangedEventArgs("BarColor"));
             }
             if (this.Control != null)
             {

@@ -46,7 +46,7 @@ namespace Xamarin.Essentials
             }
         }
 
-        private static string FilePath
+        internal static string FilePath
         {
             get
             {

@@ -40,6 +40,8 @@ namespace WeldeRex.Shared.Control {
 				} catch (Exception ex) {
 					MakeExceptionMessage (ex);
 				}
+				view._stackLayout.Children.Clear ();
+				view._items.Clear ();
 			}
 
 			if (newValue != null) {
@@ -260,16 +262,22 @@ namespace WeldeRex.Shared.Control {
 		#region Notification Raisers
 
 		void OnItemsChanged (object obj, NotifyCollectionChangedEventArgs e) {
+			if (e.OldItems != null) {
+				foreach (object item in e.OldItems) {
+					RemoveItem (item);
+				}
+			}
+
 			if (e.NewItems != null) {
 				foreach (object item in e.NewItems) {
 					AddItem (item);
 				}
 			}
 
-			if (e.OldItems != null) {
-				foreach (object item in e.OldItems) {
-					RemoveItem (item);
-				}
+			if (e.Action == NotifyCollectionChangedAction.Reset) {
+				_stackLayout.Children.Clear ();
+				_items.Clear ();
+				SetItemTemplate ();
 			}
 		}
 

@@ -67,7 +67,7 @@ namespace WeldeRex.Teacher
             GetSatrtCount(initData);
         }
 
-        public void GetSatrtCount<T>(T t)
+        public async void GetSatrtCount<T>(T t)
         {
             var list = t as List<object>;
 
@@ -75,19 +75,19 @@ namespace WeldeRex.Teacher
             UnitNumber = list[1].ToString();
             string student_id = list[2].ToString();
 
-            var starsResult = RestService.SendRequest(new Dictionary<string, string>
+            var starsResult = await RestService.SendRequest(new Dictionary<string, string>
             {
                 { "class_id", class_id },
                 { "unit_order", UnitNumber },
                 { "student_id", student_id }
-            }, "teacher", "get_student_stars").Result;
+            }, "teacher", "get_student_stars");
 
-            var openResult = RestService.SendRequest(new Dictionary<string, string>
+            var openResult = await RestService.SendRequest(new Dictionary<string, string>
             {
                 { "class_id", class_id },
                 { "unit_order", UnitNumber },
                 { "student_id", student_id }
-            }, "teacher", "open_unit").Result;
+            }, "teacher", "open_unit");
 
             if (starsResult.Code == RequestResultCode.Success)
             {

@@ -154,13 +154,13 @@ namespace WeldeRex.Teacher
             LoadUnitInfo();
         }
 
-        private void LoadUnitInfo()
+        private async void LoadUnitInfo()
         {
-            var request = RestService.SendRequest(new Dictionary<string, string>
+            var request = await RestService.SendRequest(new Dictionary<string, string>
                 {
                     {"class_id",ClassInfo.Id.ToString() },
                     {"student_id",Student.Id.ToString() }
-                }, "teacher", "get_student_opened_unit").Result;
+                }, "teacher", "get_student_opened_unit");
 
             if (request.Code == RequestResultCode.Success)
             {

@@ -57,16 +57,16 @@ namespace Xamarin.Essentials
             }
         }
 
-        private static JsonObject Load()
+        internal static JsonObject Load(string path = null)
         {
-            var path = FilePath;
+            path ??= FilePath;
             try { return File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) as JsonObject ?? new JsonObject() : new JsonObject(); }
             catch (Exception) { return new JsonObject(); }
         }
 
-        private static void Save(JsonObject o)
+        internal static void Save(JsonObject o, string path = null)
         {
-            var path = FilePath;
+            path ??= FilePath;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, o.ToJsonString());
         }

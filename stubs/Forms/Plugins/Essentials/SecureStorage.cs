@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Essentials' SecureStorage: values encrypted with AES-GCM in $WELDEREX_HOME/securestorage.json.
-// The device's keystore is stood in for by a random key in $WELDEREX_HOME/keystore that only this user may read.
+// The JSON file is read and written as Preferences' is. The device's keystore is stood in for by a random key
+// in $WELDEREX_HOME/keystore that only this user may read.
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -18,7 +19,7 @@ namespace Xamarin.Essentials
         {
             lock (_lock)
             {
-                if (!(Load()[key] is JsonValue value))
+                if (!(Preferences.Load(PathOf("securestorage.json"))[key] is JsonValue value))
                     return Task.FromResult<string>(null);
                 var data = Convert.FromBase64String(value.GetValue<string>());
                 var plain = new byte[data.Length - NonceSize - TagSize];
@@ -43,9 +44,10 @@ namespace Xamarin.Essentials
                 RandomNumberGenerator.Fill(data.AsSpan(0, NonceSize));
                 using (var aes = new AesGcm(Key(), TagSize))
                     aes.Encrypt(data.AsSpan(0, NonceSize), plain, data.AsSpan(NonceSize + TagSize), data.AsSpan(NonceSize, TagSize));
-                var o = Load();
+                var path = PathOf("securestorage.json");
+                var o = Preferences.Load(path);
                 o[key] = Convert.ToBase64String(data);
-                File.WriteAllText(PathOf("securestorage.json"), o.ToJsonString());
+                Preferences.Save(o, path);
             }
             return Task.CompletedTask;
         }
@@ -66,13 +68,6 @@ namespace Xamarin.Essentials
             using (var file = new FileStream(path, new FileStreamOptions { Mode = FileMode.CreateNew, Access = FileAccess.Write, UnixCreateMode = UnixFileMode.UserRead | UnixFileMode.UserWrite }))
                 file.Write(key);
             return key;
-        }
-
-        private static JsonObject Load()
-        {
-            var path = PathOf("securestorage.json");
-            try { return File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) as JsonObject ?? new JsonObject() : new JsonObject(); }
-            catch (Exception) { return new JsonObject(); }
         }
     }
 }

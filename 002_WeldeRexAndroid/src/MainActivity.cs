@@ -64,11 +64,11 @@ namespace WeldeRex.Teacher.Droid
             try
             {
                 int[] styleableRes = (int[])Java.Lang.Class.ForName("com.android.internal.R$styleable").GetField("Window").Get(null);
-                var ta = ObtainStyledAttributes(styleableRes);
-                var m = Java.Lang.Class.ForName("ActivityInfo").GetMethod("isTranslucentOrFloating", Java.Lang.Class.ForName("TypedArray"));
-                var objs = new Java.Lang.Reflect.AccessibleObject[] { m };
+                var styledAttributes = ObtainStyledAttributes(styleableRes);
+                var method = Java.Lang.Class.ForName("ActivityInfo").GetMethod("isTranslucentOrFloating", Java.Lang.Class.ForName("TypedArray"));
+                var objs = new Java.Lang.Reflect.AccessibleObject[] { method };
                 Java.Lang.Reflect.AccessibleObject.SetAccessible(objs, true);
-                isTranslucentOrFloating = (bool)m.Invoke(null, ta);
+                isTranslucentOrFloating = (bool)method.Invoke(null, styledAttributes);
                 Java.Lang.Reflect.AccessibleObject.SetAccessible(objs, false);
             }
             catch (Java.Lang.Exception e)
@@ -84,8 +84,8 @@ namespace WeldeRex.Teacher.Droid
                 Java.Lang.Reflect.Field field = Java.Lang.Class.ForName("Activity").GetField("mActivityInfo");
                 var objs = new Java.Lang.Reflect.AccessibleObject[] { field };
                 Java.Lang.Reflect.AccessibleObject.SetAccessible(objs, true);
-                var obj = field.Get(this) as ActivityInfo;
-                obj.ScreenOrientation = (ScreenOrientation)(-1);
+                var activityInfo = field.Get(this) as ActivityInfo;
+                activityInfo.ScreenOrientation = ScreenOrientation.Unspecified;
                 Java.Lang.Reflect.AccessibleObject.SetAccessible(objs, false);
                 return true;
             }

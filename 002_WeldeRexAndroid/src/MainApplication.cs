@@ -39,20 +39,20 @@ namespace WeldeRex.Teacher.Droid
         {
             DependencyService.Get<IMessagingManager>().Release();
 
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("data", e.Exception.Message + "\n" + e.Exception.StackTrace);
-            dictionary.Add("platform", "A");
-            dictionary.Add("type", "1");
-            dictionary.Add("user_id", WeldeRexApp.LoginInfo == null ? string.Empty : WeldeRexApp.LoginInfo.Id);
-            dictionary.Add("device_base", Board);
-            dictionary.Add("device_id", Id);
-            dictionary.Add("device_brand", Brand);
-            dictionary.Add("device_model", Model);
-            dictionary.Add("device_cpu", CpuAbi);
-            dictionary.Add("device_display", Display);
-            dictionary.Add("version_code", VERSION.Sdk);
-            dictionary.Add("version_name", VERSION.Codename);
-            RestService.SendRequest(dictionary, "account", "exception").Wait();
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("data", e.Exception.Message + "\n" + e.Exception.StackTrace);
+            parameters.Add("platform", "A");
+            parameters.Add("type", "1");
+            parameters.Add("user_id", WeldeRexApp.LoginInfo == null ? string.Empty : WeldeRexApp.LoginInfo.Id);
+            parameters.Add("device_base", Board);
+            parameters.Add("device_id", Id);
+            parameters.Add("device_brand", Brand);
+            parameters.Add("device_model", Model);
+            parameters.Add("device_cpu", CpuAbi);
+            parameters.Add("device_display", Display);
+            parameters.Add("version_code", VERSION.Sdk);
+            parameters.Add("version_name", VERSION.Codename);
+            RestService.SendRequest(parameters, "account", "exception").Wait();
         }
     }
 }

@@ -22,10 +22,10 @@ namespace WeldeRex.Teacher.Droid
 
             if (Control != null)
             {
-                GradientDrawable gd = new GradientDrawable();
-                gd.SetColor((int) Color.Transparent);
-                gd.SetStroke(0, Color.Transparent);
-                Control.SetBackgroundDrawable(gd);
+                GradientDrawable background = new GradientDrawable();
+                background.SetColor((int) Color.Transparent);
+                background.SetStroke(0, Color.Transparent);
+                Control.SetBackgroundDrawable(background);
                 Control.ImeOptions = (ImeAction) ImeFlags.NoExtractUi;
             }
         }

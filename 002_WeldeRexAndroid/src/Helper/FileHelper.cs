@@ -58,12 +58,12 @@ namespace WeldeRex.Teacher.Android
                 path = global::Android.App.Application.Context.GetExternalFilesDir(null);
             }
 
-            string p = path.Path;
-            if (!Directory.Exists(p))
+            string directoryPath = path.Path;
+            if (!Directory.Exists(directoryPath))
             {
-                Directory.CreateDirectory(p);
+                Directory.CreateDirectory(directoryPath);
             }
-            return System.IO.Path.Combine(p, filename);
+            return System.IO.Path.Combine(directoryPath, filename);
         }
 
         public Stream LoadFile(string fileName)

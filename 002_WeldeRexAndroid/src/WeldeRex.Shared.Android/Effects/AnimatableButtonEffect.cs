@@ -38,21 +38,21 @@ namespace WeldeRex.Shared.Android.Effects
 
         private void View_Touch(object sender, global::Android.Views.View.TouchEventArgs e)
         {
-            var animatatriger = this.Element as IAnimatableTouch;
-            if (animatatriger == null) return;
+            var animatableTouch = this.Element as IAnimatableTouch;
+            if (animatableTouch == null) return;
 
             switch (e.Event.ActionMasked)
             {
                 case MotionEventActions.Down:
-                    animatatriger.TouchesBegan();
+                    animatableTouch.TouchesBegan();
                     break;
                 case MotionEventActions.Up:
-                    animatatriger.TouchesEnded(this.Element);
+                    animatableTouch.TouchesEnded(this.Element);
                     break;
                 case MotionEventActions.Move:
                     break;
                 default:
-                    animatatriger.TouchesCancelled();
+                    animatableTouch.TouchesCancelled();
                     break;
             }
         }

@@ -13,27 +13,27 @@ namespace WeldeRex.Shared.Android.Effects
             var effect = Element.Effects.FirstOrDefault(e => e is WeldeRex.Shared.Effect.ChangeColorSwitchEffect) as WeldeRex.Shared.Effect.ChangeColorSwitchEffect;
             if (effect != null)
             {
-                Color originalBackground = ChangeColorEffect.GetTrueColor(Element);
-                Color strokeColor = ChangeColorEffect.GetFalseColor(Element);
+                Color trueColor = ChangeColorEffect.GetTrueColor(Element);
+                Color falseColor = ChangeColorEffect.GetFalseColor(Element);
                 string thumbBackground = ChangeColorEffect.GetThumbBackground(Element);
-                var labelCtrllable = (Control as SwitchCompat);
-                labelCtrllable.TrackTintList = new global::Android.Content.Res.ColorStateList(new int[][] {
+                var switchControl = (Control as SwitchCompat);
+                switchControl.TrackTintList = new global::Android.Content.Res.ColorStateList(new int[][] {
                     new int[] { global::Android.Resource.Attribute.StateChecked },
                     new int[] { } },
-                    new int[] {originalBackground.ToAndroid(),strokeColor.ToAndroid()}
+                    new int[] {trueColor.ToAndroid(),falseColor.ToAndroid()}
                     );
 
                 if (thumbBackground == null)
                 {
-                    labelCtrllable.ThumbDrawable.SetColorFilter(global::Android.Graphics.Color.White, global::Android.Graphics.PorterDuff.Mode.Multiply);
+                    switchControl.ThumbDrawable.SetColorFilter(global::Android.Graphics.Color.White, global::Android.Graphics.PorterDuff.Mode.Multiply);
                 }
                 else if (thumbBackground.StartsWith("#"))
                 {
-                    labelCtrllable.ThumbDrawable.SetColorFilter(Color.FromHex(thumbBackground).ToAndroid(), global::Android.Graphics.PorterDuff.Mode.Multiply);
+                    switchControl.ThumbDrawable.SetColorFilter(Color.FromHex(thumbBackground).ToAndroid(), global::Android.Graphics.PorterDuff.Mode.Multiply);
                 }
                 else
                 {
-                    labelCtrllable.ThumbDrawable = global::Android.App.Application.Context.GetDrawable(ResourceManager.GetDrawableByName(thumbBackground));
+                    switchControl.ThumbDrawable = global::Android.App.Application.Context.GetDrawable(ResourceManager.GetDrawableByName(thumbBackground));
                 }
             }
         }

@@ -11,19 +11,19 @@ namespace WeldeRex.Shared.Android.Effects
         protected override void OnAttached()
         {
             uiView = Container;
-            if (Element is Shared.Interface.ISnapshotable sn)
+            if (Element is Shared.Interface.ISnapshotable snapshotable)
             {
-                var ee = Element.Effects.FirstOrDefault(e => e is WeldeRex.Shared.Effect.SnapshotableEffect) as WeldeRex.Shared.Effect.SnapshotableEffect;
-                if (ee != null && uiView != null)
+                var effect = Element.Effects.FirstOrDefault(e => e is WeldeRex.Shared.Effect.SnapshotableEffect) as WeldeRex.Shared.Effect.SnapshotableEffect;
+                if (effect != null && uiView != null)
                 {
-                    sn.OnSnapshot = SnapshotableEffect_Snapshot;
+                    snapshotable.OnSnapshot = SnapshotableEffect_Snapshot;
                 }
             }
         }
 
         protected override void OnDetached()
         {
-            var sn = Element as Shared.Interface.ISnapshotable;
+            var snapshotable = Element as Shared.Interface.ISnapshotable;
         }
 
         private bool SnapshotableEffect_Snapshot(string file)

@@ -42,6 +42,5 @@ namespace WeldeRex.Teacher
     }
 }
 
-namespace Ext.Lib.Service { }
 namespace WeldeRex.Shared.Auth { }
 namespace WeldeRex.Shared.Data { }

@@ -31,12 +31,12 @@ namespace WeldeRex.Teacher
 			}
 		}
 
-        private bool FilterContacts(object obj)
+        private bool FilterContacts(object item)
         {
             if (_entry == null || string.IsNullOrEmpty(_entry.Text))
                 return true;
 
-            var teacherInfo = obj as TeacherList;
+            var teacherInfo = item as TeacherList;
 
             if (teacherInfo.TeacherInformation.Name.ToLower().Contains(_entry.Text.ToLower()) ||
                 teacherInfo.TeacherInformation.UserName.ToLower().Equals(_entry.Text.ToLower()))

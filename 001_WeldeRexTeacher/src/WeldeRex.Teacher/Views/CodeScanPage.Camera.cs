@@ -11,9 +11,9 @@ namespace WeldeRex.Teacher
         // The camera resolution whose aspect is nearest the screen's (the largest of those); kept for placing the hit point.
         private CameraResolution GetCameraResolution(List<CameraResolution> availableResolutions)
         {
-            var screen = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Width;
+            var screenAspect = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Width;
             return _selectedResolution = availableResolutions
-                .OrderBy(r => Math.Abs((double)Math.Max(r.Width, r.Height) / Math.Min(r.Width, r.Height) - screen))
+                .OrderBy(r => Math.Abs((double)Math.Max(r.Width, r.Height) / Math.Min(r.Width, r.Height) - screenAspect))
                 .ThenByDescending(r => r.Width * r.Height).FirstOrDefault();
         }
     }

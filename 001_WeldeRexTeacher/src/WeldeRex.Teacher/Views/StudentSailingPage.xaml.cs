@@ -4,8 +4,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using WeldeRex.Shared.Service;
-using Ext.Lib;
-using Ext.Lib.Service;
 using Syncfusion.ListView.XForms;
 
 namespace WeldeRex.Teacher

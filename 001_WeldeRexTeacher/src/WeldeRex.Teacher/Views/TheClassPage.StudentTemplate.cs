@@ -28,14 +28,14 @@ namespace WeldeRex.Teacher
                                    };
             mainGrid.Children.Add(back);
 
-            Grid cons = new Grid { ColumnSpacing = 0, RowSpacing = 0, Margin = new Thickness(0) };
-            cons.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
-            cons.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(3, GridUnitType.Star) });
-            cons.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-            cons.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-            cons.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-            cons.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-            Grid grids = new Grid
+            Grid contentGrid = new Grid { ColumnSpacing = 0, RowSpacing = 0, Margin = new Thickness(0) };
+            contentGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
+            contentGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(3, GridUnitType.Star) });
+            contentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            contentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            contentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            contentGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            Grid headGrid = new Grid
                              {
                                  ColumnSpacing = 0,
                                  RowSpacing = 0,
@@ -80,8 +80,8 @@ namespace WeldeRex.Teacher
                                              }
                                      }
                              };
-            Grid.SetRowSpan(grids, 4);
-            Grid.SetColumn(grids, 0);
+            Grid.SetRowSpan(headGrid, 4);
+            Grid.SetColumn(headGrid, 0);
             CachedImage image = new CachedImage
                                     {
                                         Transformations =
@@ -93,24 +93,24 @@ namespace WeldeRex.Teacher
             image.SetBinding(CachedImage.SourceProperty, new Binding("HeadImage"));
             Grid.SetColumn(image, 1);
             Grid.SetRow(image, 1);
-            grids.Children.Add(image);
+            headGrid.Children.Add(image);
 
             IValueConverter visibilityConverter =
                 (IValueConverter)(this.Resources.TryGetValue("intToVisiblityConverter", out object resource)
                                       ? resource
                                       : Application.Current.Resources["intToVisiblityConverter"]);
 
-            var grip = new AnimateGridButton()
+            var dingButton = new AnimateGridButton()
                            {
                                HorizontalOptions = LayoutOptions.Start,
                                VerticalOptions = LayoutOptions.Start
                            };
-            grip.SetBinding(VisualElement.IsVisibleProperty, new Binding("DingCount", converter: visibilityConverter));
-            grip.Children.Add(new CachedImage()
+            dingButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("DingCount", converter: visibilityConverter));
+            dingButton.Children.Add(new CachedImage()
                                   {
                                       Source = "ding.png"
                                   });
-            grip.Children.Add(new Label
+            dingButton.Children.Add(new Label
                                   {
                                       TextColor = Color.White,
                                       FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
@@ -118,9 +118,9 @@ namespace WeldeRex.Teacher
                                       HorizontalOptions = LayoutOptions.Center,
                                       VerticalOptions = LayoutOptions.End,
                                   });
-            grids.Children.Add(grip);
+            headGrid.Children.Add(dingButton);
 
-            cons.Children.Add(grids);
+            contentGrid.Children.Add(headGrid);
 
             Label remark = new Label
                                {
@@ -133,7 +133,7 @@ namespace WeldeRex.Teacher
             remark.SetBinding(Label.TextProperty, new Binding("Remark"));
             Grid.SetColumn(remark, 1);
             Grid.SetRow(remark, 1);
-            cons.Children.Add(remark);
+            contentGrid.Children.Add(remark);
 
             Label points = new Label
                                {
@@ -145,7 +145,7 @@ namespace WeldeRex.Teacher
             points.SetBinding(Label.TextProperty, new Binding("PointsFormat"));
             Grid.SetColumn(points, 1);
             Grid.SetRow(points, 2);
-            cons.Children.Add(points);
+            contentGrid.Children.Add(points);
 
             Label hint = new Label()
                              {
@@ -158,8 +158,8 @@ namespace WeldeRex.Teacher
             hint.SetBinding(VisualElement.IsVisibleProperty, new Binding("Hintable"));
             Grid.SetColumn(hint, 1);
             Grid.SetRow(hint, 3);
-            cons.Children.Add(hint);
-            mainGrid.Children.Add(cons);
+            contentGrid.Children.Add(hint);
+            mainGrid.Children.Add(contentGrid);
 
             CircleBadge badge = new CircleBadge
                                     {

@@ -59,8 +59,7 @@ namespace WeldeRex.Teacher
             if (item != null && _vm != null)
             {
                 System.Windows.Input.ICommand cmd = null;
-                var c = item.StyleId;
-                switch (c)
+                switch (item.StyleId)
                 {
                     case "Delete":
                         cmd = this._vm.DeleteClassCommand;

@@ -45,15 +45,15 @@ namespace WeldeRex.Teacher
                 _listview.DataSource.RefreshFilter();
             }
         }
-        bool FilterContacts(object obj)
+        bool FilterContacts(object item)
         {
 
             if (_entry == null || string.IsNullOrEmpty(_entry.Text))
                 return true;
 
-            var detailed = obj as TeacherList;
-            if (detailed.TeacherInformation.Name.ToLower().Contains(_entry.Text.ToLower()) ||
-                detailed.ClassName.ToLower().Contains(_entry.Text.ToLower()))
+            var teacherInfo = item as TeacherList;
+            if (teacherInfo.TeacherInformation.Name.ToLower().Contains(_entry.Text.ToLower()) ||
+                teacherInfo.ClassName.ToLower().Contains(_entry.Text.ToLower()))
             {
                 return true;
 

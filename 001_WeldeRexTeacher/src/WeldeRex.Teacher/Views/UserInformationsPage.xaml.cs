@@ -23,7 +23,7 @@ namespace WeldeRex.Teacher
              
             if (_zxing == null)
             {
-                await Task.Delay(Device.RuntimePlatform == "iOS" ? 400 : 100);
+                await Task.Delay(Device.RuntimePlatform == Device.iOS ? 400 : 100);
                 SetQrCode();
             }
 

@@ -133,11 +133,11 @@ namespace WeldeRex.Teacher
         });
 
         // 关闭添加老师页面
-        public ICommand ClosedCommand => new AwaitCommand(async (a, b) =>
+        public ICommand ClosedCommand => new AwaitCommand(async (args, tcs) =>
         {
             await (CoreMethods as PopupablePageModelCoreMethods).PopPopupPageModel(isChanged);
             GC.Collect();
-            b.SetResult(true);
+            tcs.SetResult(true);
         });
 
         // 搜索老师

@@ -55,9 +55,9 @@ namespace WeldeRex.Teacher
         {
             get
             {
-                return new FreshAwaitCommand(async (a, b) => {
+                return new FreshAwaitCommand(async (args, tcs) => {
                     await (CoreMethods as PopupablePageModelCoreMethods).PopPopupPageModel(null);
-                    b.SetResult(true);
+                    tcs.SetResult(true);
                 });
             }
         }

@@ -49,26 +49,26 @@ namespace WeldeRex.Teacher
             {
                 return new AwaitCommand(async (obj, tcs) =>
                 {
-                    string checkname = Common.CheckClassName(SchoolName, 15);
-                    if (checkname != null)
+                    string errorTip = Common.CheckClassName(SchoolName, 15);
+                    if (errorTip != null)
                     {
-                        await CoreMethods.DisplayAlert("错误", checkname, "确定");
+                        await CoreMethods.DisplayAlert("错误", errorTip, "确定");
                         tcs.SetResult(true);
                         return;
                     }
                     //修改班级信息
-                    RequestResult rr = await RestService.SendRequest(new Dictionary<string, string>
+                    RequestResult result = await RestService.SendRequest(new Dictionary<string, string>
                     {
                         {"op", "1"},//修改信息
                         { "name", SchoolName}
                     }, "teacher", "man_team", false);
-                    if (rr.Code == RequestResultCode.Success)
+                    if (result.Code == RequestResultCode.Success)
                     {//修改成功
                         await (CoreMethods as PopupablePageModelCoreMethods).PopPopupPageModel(SchoolName, true);
                     }
                     else
                     {
-                        await CoreMethods.DisplayAlert("", rr.Data.ToString(), "确定");
+                        await CoreMethods.DisplayAlert("", result.Data.ToString(), "确定");
                     }
                     tcs.SetResult(true);
                 });

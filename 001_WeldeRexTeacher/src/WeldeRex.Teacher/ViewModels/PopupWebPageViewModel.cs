@@ -126,12 +126,12 @@ namespace WeldeRex.Teacher
             {
                 return new FreshAwaitCommand((obj, tcs) =>
                 {
-                    var x = Convert.ToInt32(obj);
-                    if (_initData.Urls.Length > x && SelectContent != x)
+                    var contentIndex = Convert.ToInt32(obj);
+                    if (_initData.Urls.Length > contentIndex && SelectContent != contentIndex)
                     {
-                        SelectContent = x;
+                        SelectContent = contentIndex;
                         // 切换到所选内容的地址
-                        Url = _initData.Urls[x];
+                        Url = _initData.Urls[contentIndex];
                     }
                     tcs.SetResult(true);
                 });

@@ -57,10 +57,10 @@ namespace WeldeRex.Teacher
 
         #region Command
 
-        public ICommand ClosedCommand => new AwaitCommand((a, b) =>
+        public ICommand ClosedCommand => new AwaitCommand((args, tcs) =>
         {
             CloseWin();
-            b.SetResult(true);
+            tcs.SetResult(true);
         });
         /// <summary>
         /// 修改班级名

@@ -96,16 +96,16 @@ namespace WeldeRex.Teacher
         {
             get
             {
-                return new AwaitCommand(async (a, b) =>
+                return new AwaitCommand(async (args, tcs) =>
                 {
                     if (LastTappedTeacher == null) {
                         await CoreMethods.DisplayAlert("提示", "请选择要转让的老师", "确定");
-                        b.SetResult(true);
+                        tcs.SetResult(true);
                         return;
                     }
                     if(!await CoreMethods.DisplayAlert("提示", $"确认要将本班级转让给{LastTappedTeacher.Name}老师吗？", "确定", "取消"))
                     {
-                        b.SetResult(true);
+                        tcs.SetResult(true);
                         return;
                     }
                     var result = await RestService.SendRequest(
@@ -127,21 +127,21 @@ namespace WeldeRex.Teacher
                     {
                         await CoreMethods.DisplayAlert("错误", result.Data.ToString(), "确定");
                     }
-                    b.SetResult(true);
+                    tcs.SetResult(true);
                 });
             }
         }
 
         public ICommand ClosedCommand
         {
-            get { return new AwaitCommand(async (a, b) =>
+            get { return new AwaitCommand(async (args, tcs) =>
             {
                 TeacherItems.Clear();
                 TeacherItems = null;
                 LastTappedTeacher = null;
                 await (CoreMethods as PopupablePageModelCoreMethods).PopPopupPageModel(null,true);
                 GC.Collect();
-                b.SetResult(true);
+                tcs.SetResult(true);
             }); }
         }
 

@@ -77,9 +77,9 @@ namespace WeldeRex.Teacher
 			base.Init(initData);
 			object[] param = (object[])initData;
 			_studentId = param[1].ToString();
-			var parent1 = (param[0] as ClassDetail);
-			ClassInfo = parent1;
-			LoadDataInfo(Convert.ToInt32(parent1.Id));
+			var classDetail = (param[0] as ClassDetail);
+			ClassInfo = classDetail;
+			LoadDataInfo(Convert.ToInt32(classDetail.Id));
 		}
 		#endregion
 
@@ -137,10 +137,10 @@ namespace WeldeRex.Teacher
 		/// </summary>
 		public ICommand ClosedCommand
 		{
-			get { return new FreshAwaitCommand(async (a, b) =>
+			get { return new FreshAwaitCommand(async (item, tcs) =>
 			{
 				await (CoreMethods as PopupablePageModelCoreMethods).PopPopupPageModel(null, true);
-				b.SetResult(true);
+				tcs.SetResult(true);
 			}); }
 		}
 		#endregion
@@ -169,17 +169,17 @@ namespace WeldeRex.Teacher
 
 				if (result.Code == RequestResultCode.Success)
 				{
-					var keys = new[] { new { id = (int?)null, name = string.Empty, username = string.Empty, points = (int?)null, course_id = (int?)null, class_id = (int?)null, class_name = string.Empty, course_name = string.Empty, head_url = string.Empty, teacher_id = string.Empty } }.ToList();
-					var classList = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), keys);
+					var classListTemplate = new[] { new { id = (int?)null, name = string.Empty, username = string.Empty, points = (int?)null, course_id = (int?)null, class_id = (int?)null, class_name = string.Empty, course_name = string.Empty, head_url = string.Empty, teacher_id = string.Empty } }.ToList();
+					var classList = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), classListTemplate);
 
 					if (classList == null)
 						return null;
 
 					var teacherList = new List<TeacherList>();
-					foreach (var teacherItem in classList.GroupBy(m => m.teacher_id).ToList())
+					foreach (var teacherGroup in classList.GroupBy(m => m.teacher_id).ToList())
 					{
 						SimpleTeacherInfo simpleTeacher = null;
-						foreach (var classItem in teacherItem)
+						foreach (var classItem in teacherGroup)
 						{
 							if (classItem.id != currentClass)
 							{
@@ -201,7 +201,7 @@ namespace WeldeRex.Teacher
 									CurrentBook = classItem.course_name,
 									Points = classItem.points.HasValue ? classItem.points.Value : 0,
 									CourseId = classItem.course_id,
-									IsNoClass = teacherItem.Count() == 1 && string.IsNullOrEmpty(classItem.class_name),
+									IsNoClass = teacherGroup.Count() == 1 && string.IsNullOrEmpty(classItem.class_name),
 								});
 							}
 						}

@@ -40,15 +40,15 @@ namespace WeldeRex.Teacher
             }
         }
 
-        List<ModuleStarsInfo> content;
+        List<ModuleStarsInfo> moduleStars;
         public List<ModuleStarsInfo> ModuleStars
         {
-            get => content;
+            get => moduleStars;
             set
             {
-                if (Equals(content, value))
+                if (Equals(moduleStars, value))
                     return;
-                content = value;
+                moduleStars = value;
                 RaisePropertyChanged("ModuleStars");
             }
         }
@@ -67,26 +67,26 @@ namespace WeldeRex.Teacher
             GetSatrtCount(initData);
         }
 
-        public async void GetSatrtCount<T>(T t)
+        public async void GetSatrtCount<T>(T data)
         {
-            var list = t as List<object>;
+            var list = data as List<object>;
 
-            string class_id = list[0].ToString();
+            string classId = list[0].ToString();
             UnitNumber = list[1].ToString();
-            string student_id = list[2].ToString();
+            string studentId = list[2].ToString();
 
             var starsResult = await RestService.SendRequest(new Dictionary<string, string>
             {
-                { "class_id", class_id },
+                { "class_id", classId },
                 { "unit_order", UnitNumber },
-                { "student_id", student_id }
+                { "student_id", studentId }
             }, "teacher", "get_student_stars");
 
             var openResult = await RestService.SendRequest(new Dictionary<string, string>
             {
-                { "class_id", class_id },
+                { "class_id", classId },
                 { "unit_order", UnitNumber },
-                { "student_id", student_id }
+                { "student_id", studentId }
             }, "teacher", "open_unit");
 
             if (starsResult.Code == RequestResultCode.Success)
@@ -104,10 +104,10 @@ namespace WeldeRex.Teacher
         {
         }
 
-        public ICommand ClosedCommand => new AwaitCommand(async (a, b) =>
+        public ICommand ClosedCommand => new AwaitCommand(async (args, tcs) =>
         {
             await CoreMethods.PopPageModel("");
-            b.SetResult(true);
+            tcs.SetResult(true);
         });
     }
 }

@@ -258,8 +258,8 @@ namespace WeldeRex.Teacher
 
                     // 卡号扫描
                     case QRCodeType.Card:
-                        var flag = await CoreMethods.DisplayAlert("提示", "确定用该卡号为该同学开卡吗？", "开卡", "取消");
-                        if (flag)
+                        var confirmed = await CoreMethods.DisplayAlert("提示", "确定用该卡号为该同学开卡吗？", "开卡", "取消");
+                        if (confirmed)
                         {
                             IsLoading = true;
                             var parameters = new Dictionary<string, string>
@@ -390,11 +390,11 @@ namespace WeldeRex.Teacher
         });
 
         // 关闭页面
-        public ICommand ClosedCommand => new AwaitCommand(async (a, b) =>
+        public ICommand ClosedCommand => new AwaitCommand(async (args, tcs) =>
         {
             await (CoreMethods as PopupablePageModelCoreMethods).PopPopupPageModel(_isAdd);
             GC.Collect();
-            b.SetResult(true);
+            tcs.SetResult(true);
         });
 
         // 取消输入卡号验证
@@ -475,7 +475,7 @@ namespace WeldeRex.Teacher
         });
 
         // 添加学生
-        public ICommand SaveButtonClickedCommand => new AwaitCommand((p, t) =>
+        public ICommand SaveButtonClickedCommand => new AwaitCommand((args, tcs) =>
         {
             if (!IsLoading)
             {
@@ -483,7 +483,7 @@ namespace WeldeRex.Teacher
                 DoAddStudent();
             }
 
-            t.SetResult(true);
+            tcs.SetResult(true);
         });
     }
 }

@@ -171,21 +171,21 @@ namespace WeldeRex.Teacher
 					}, "teacher", "man_team").Result;
 					if (result.Code == RequestResultCode.Success)
 					{
-						var o = new { err = new { code = 0, message = string.Empty }, list = new List<TeacherInfo> { } };
-						o = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), o);
-						if (o != null && o.list != null)
+						var teamData = new { err = new { code = 0, message = string.Empty }, list = new List<TeacherInfo> { } };
+						teamData = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), teamData);
+						if (teamData != null && teamData.list != null)
 						{
-							teacherIdList = o.list.Select(x => x.Id).ToList();
+							teacherIdList = teamData.list.Select(x => x.Id).ToList();
 						}
 					}
 
 					//获取申请通知列表
-					var result2 = RestService.SendRequest(new Dictionary<string, string>() {
+					var requestListResult = RestService.SendRequest(new Dictionary<string, string>() {
 						{ "op" , "0" }
 					}, "class", "man_request").Result;
-					if (result2.Code == RequestResultCode.Success)
+					if (requestListResult.Code == RequestResultCode.Success)
 					{
-						var educationalNewsList = JsonConvert.DeserializeObject<List<EducationalNews>>(result2.Data.ToString());
+						var educationalNewsList = JsonConvert.DeserializeObject<List<EducationalNews>>(requestListResult.Data.ToString());
 						if (educationalNewsList != null)
 							GlobalData.Current.AdminRequestBadge = educationalNewsList.Count;
 					}
@@ -252,13 +252,13 @@ namespace WeldeRex.Teacher
                     if (result.Code == RequestResultCode.Success && !string.IsNullOrEmpty(result.Data.ToString()))
                     {
                         var studentArray = new[] { new { class_id = 0, student_id = string.Empty } }.ToList();
-                        var r = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), studentArray);
-                        foreach (var t in r)
+                        var classStudents = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), studentArray);
+                        foreach (var classStudent in classStudents)
                         {
-                            var c = classDetails.First(x => x.Id == t.class_id);
-                            if (c.StudentIdList == null)
-                                c.StudentIdList = new List<string>();
-                            c.StudentIdList.Add(t.student_id);
+                            var classInfo = classDetails.First(x => x.Id == classStudent.class_id);
+                            if (classInfo.StudentIdList == null)
+                                classInfo.StudentIdList = new List<string>();
+                            classInfo.StudentIdList.Add(classStudent.student_id);
                         }
                     }
                 }
@@ -365,8 +365,8 @@ namespace WeldeRex.Teacher
 					}
 					else
 					{
-						var o = new { id = string.Empty, name = string.Empty };
-						var user = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), o);
+						var userTemplate = new { id = string.Empty, name = string.Empty };
+						var user = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), userTemplate);
 						_deanId = user.id;
 						_deanName = user.name;
 					}
@@ -378,11 +378,11 @@ namespace WeldeRex.Teacher
 			});
 		}
 
-		void Current_UserUpdated(int arg1, IEnumerable<string> arg2)
+		void Current_UserUpdated(int classId, IEnumerable<string> studentIds)
 		{
-			var c = ClassList.FirstOrDefault(x => x.Id == arg1);
-			if (c != null)
-				c.StudentIdList = new List<string>(arg2);
+			var classInfo = ClassList.FirstOrDefault(x => x.Id == classId);
+			if (classInfo != null)
+				classInfo.StudentIdList = new List<string>(studentIds);
 		}
 
 		void LoginInfo_Updated()

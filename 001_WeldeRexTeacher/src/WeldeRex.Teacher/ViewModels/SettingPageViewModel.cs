@@ -188,14 +188,14 @@ namespace WeldeRex.Teacher
             Settings.PushSwitch = PushSwitchToggled;
             DependencyService.Get<IMessagingManager>().SetPushNotificationEnable(PushSwitchToggled);
         }
-        public ICommand ClosedCommand => new AwaitCommand(async (a, b) =>
+        public ICommand ClosedCommand => new AwaitCommand(async (args, tcs) =>
        {
            Settings.SoundSwitch = SoundSwitchToggled;
            Settings.PushSwitch = PushSwitchToggled;
            Settings.WifiSwitch = WifiSwitchToggled;
            PreviewImage = null;
            await ((PopupablePageModelCoreMethods)CoreMethods).PopPopupPageModel();
-           b.SetResult(true);
+           tcs.SetResult(true);
        });
 
         public Command RulesCommand => new Command(() =>
@@ -284,7 +284,7 @@ namespace WeldeRex.Teacher
             foreach (var imgPath in _feedbackImages)
             {
                 var fileName = System.IO.Path.GetFileName(imgPath).ToLower();
-                formDatas.Add(new System.Collections.Generic.List<WeldeRex.Shared.Model.HttpFormItem>() { new HttpFormItem() { Key = "file" + count++, Value="", FileContent = fileHelper.LoadFile(imgPath), FileName = fileName } }[0]);
+                formDatas.Add(new HttpFormItem() { Key = "file" + count++, Value="", FileContent = fileHelper.LoadFile(imgPath), FileName = fileName });
             }
 
             formDatas.Add(new HttpFormItem { Key = "data", Value = encData });

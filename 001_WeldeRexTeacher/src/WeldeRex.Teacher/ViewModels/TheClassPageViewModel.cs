@@ -193,9 +193,9 @@ namespace WeldeRex.Teacher
                         ((Xamarin.Forms.Application.Current as App)).UpdateClassList(0);
                     }
                     break;
-                case ClassDetail ClassInfo:
+                case ClassDetail classDetail:
                     {
-                        var newName = Convert.ToString(ClassInfo.ClassName);
+                        var newName = Convert.ToString(classDetail.ClassName);
                         if (!string.IsNullOrEmpty(newName))
                         {
                             this.ClassInfo.ClassName = newName;
@@ -280,11 +280,11 @@ namespace WeldeRex.Teacher
         {
             get
             {
-                return new AwaitCommand(async (a, b) =>
+                return new AwaitCommand(async (item, tcs) =>
                 {
                     ((Xamarin.Forms.Application.Current as App)).UpdateClassList(0);
                     await CoreMethods.PopPageModel(false, true, true); //刷新班级列表
-                    b.SetResult(true);
+                    tcs.SetResult(true);
                 });
             }
         }

@@ -29,15 +29,15 @@ namespace WeldeRex.Teacher
             }
         }
 
-        TeacherInfo after;
+        TeacherInfo teacher;
         public TeacherInfo Teacher
         {
-            get => after;
+            get => teacher;
             set
             {
-                if (Equals(after, value))
+                if (Equals(teacher, value))
                     return;
-                after = value;
+                teacher = value;
                 RaisePropertyChanged("ChangeNameCommand");
                 RaisePropertyChanged("Teacher");
             }
@@ -56,15 +56,15 @@ namespace WeldeRex.Teacher
             }
         }
 
-        List<MedalItem> exception;
+        List<MedalItem> medalItems;
         public List<MedalItem> MedalItems
         {
-            get => exception;
+            get => medalItems;
             set
             {
-                if (Equals(exception, value))
+                if (Equals(medalItems, value))
                     return;
-                exception = value;
+                medalItems = value;
                 RaisePropertyChanged("MedalItems");
             }
         }
@@ -121,15 +121,15 @@ namespace WeldeRex.Teacher
             }
         }
 
-        string naverpassword = string.Empty;
+        string newPassword = string.Empty;
         public string NewPassword
         {
-            get => naverpassword;
+            get => newPassword;
             set
             {
-                if (string.Equals(naverpassword, value, StringComparison.Ordinal))
+                if (string.Equals(newPassword, value, StringComparison.Ordinal))
                     return;
-                naverpassword = value;
+                newPassword = value;
                 RaisePropertyChanged("NewPassword");
             }
         }
@@ -287,7 +287,7 @@ namespace WeldeRex.Teacher
             tcs.SetResult(true);
         });
 
-        public ICommand ClosedCommand => new AwaitCommand(async delegate (object a, TaskCompletionSource<object> b)
+        public ICommand ClosedCommand => new AwaitCommand(async delegate (object obj, TaskCompletionSource<object> tcs)
         {
             if (!IsLoading)
             {
@@ -295,14 +295,14 @@ namespace WeldeRex.Teacher
                 Teacher = null;
                 await ((PopupablePageModelCoreMethods)CoreMethods).PopPopupPageModel(null, true);
             }
-            b.SetResult(true);
+            tcs.SetResult(true);
         });
 
         public ICommand ConfirmCommand => new AwaitCommand(async delegate (object obj, TaskCompletionSource<object> tcs)
         {
-            string str = Common.CheckClassName(OtherName, 15);
-            if (str != null)
-                await CoreMethods.DisplayAlert("错误", str, "确定");
+            string errorTip = Common.CheckClassName(OtherName, 15);
+            if (errorTip != null)
+                await CoreMethods.DisplayAlert("错误", errorTip, "确定");
             else
             {
                 IsLoading = true;
@@ -372,7 +372,7 @@ namespace WeldeRex.Teacher
                     }
                     else
                     {
-                        MediaFile mediaFile2 = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                        MediaFile mediaFile = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                         {
                             DefaultCamera = CameraDevice.Rear,
                             PhotoSize = PhotoSize.Medium,
@@ -380,8 +380,8 @@ namespace WeldeRex.Teacher
                             Name = "opt" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg",
                             ModalPresentationStyle = MediaPickerModalPresentationStyle.OverFullScreen
                         });
-                        if (mediaFile2 != null)
-                            UpdateHeader(mediaFile2.Path);
+                        if (mediaFile != null)
+                            UpdateHeader(mediaFile.Path);
                     }
                 }
                 else if (choice == "从相册选择")

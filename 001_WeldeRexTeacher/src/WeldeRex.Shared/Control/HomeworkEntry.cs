@@ -72,13 +72,13 @@ namespace WeldeRex.Shared.Control
 
         public void SetWidth(string text)
         {
-            string text2 = "";
-            for(int i = 0; text2.Length < (text?.Length ?? 0) || i < 3; i++)
+            string widthSample = "";
+            for(int i = 0; widthSample.Length < (text?.Length ?? 0) || i < 3; i++)
             {
-                text2 += "W";
+                widthSample += "W";
             }
 
-            double width =DependencyService.Get<ITextMeter>().MeasureLabelTextWidth(text2, FontSize).Width;
+            double width =DependencyService.Get<ITextMeter>().MeasureLabelTextWidth(widthSample, FontSize).Width;
             base.WidthRequest = width;
             _entry.WidthRequest = width;
         }

@@ -31,8 +31,8 @@ namespace WeldeRex.Shared.Control {
 			}
 		}
 
-		static void ItemsSourcePropertyChanged (BindableObject obj, object oldValue, object newValue) {
-			var view = (HorizontalItemsView)obj;
+		static void ItemsSourcePropertyChanged (BindableObject bindable, object oldValue, object newValue) {
+			var view = (HorizontalItemsView)bindable;
 
 			if (oldValue != null) {
 				try {
@@ -80,8 +80,8 @@ namespace WeldeRex.Shared.Control {
 			}
 		}
 
-		static void ItemTemplatePropertyChanged (BindableObject obj, object oldValue, object newValue) {
-			var view = (HorizontalItemsView)obj;
+		static void ItemTemplatePropertyChanged (BindableObject bindable, object oldValue, object newValue) {
+			var view = (HorizontalItemsView)bindable;
 			view.SetItemTemplate ();
 		}
 		#endregion
@@ -165,10 +165,10 @@ namespace WeldeRex.Shared.Control {
 			if (!IsExists (data))
 				return res;
 			
-			var tmp = _items.Values.First (x => x.Data == data);
+			var item = _items.Values.First (x => x.Data == data);
 
-			_stackLayout.Children.Remove (tmp.View);
-			_items.Remove (tmp.Index);
+			_stackLayout.Children.Remove (item.View);
+			_items.Remove (item.Index);
 
 			return true;
 		}
@@ -197,8 +197,8 @@ namespace WeldeRex.Shared.Control {
 				UnselectItem (itm.View);
 		}
 
-		public void UnselectItem (View View) {
-			HItem holder = GetItemFromView (View);
+		public void UnselectItem (View view) {
+			HItem holder = GetItemFromView (view);
 			if (holder != null) {
 				holder.IsSelected = false;
 				holder.View.BackgroundColor = Color.Transparent;
@@ -223,12 +223,12 @@ namespace WeldeRex.Shared.Control {
 			TapGestureRecognizer tap = new TapGestureRecognizer ();
 			tap.Tapped += RaiseItemSelectedChanged;
 			template.GestureRecognizers.Add (tap);
-			var tmp = new HItem { 
+			var item = new HItem { 
 				Index = _itemIndex++,
 				Data = data,
 				View = template,
 			};
-			_items.Add (tmp.Index, tmp);
+			_items.Add (item.Index, item);
 			_stackLayout.Children.Add (template);
 		}
 
@@ -253,15 +253,15 @@ namespace WeldeRex.Shared.Control {
 			if (ItemTemplate == null || ItemsSource == null)
 				return;
 
-			foreach (object obj in ItemsSource) {
-				AddItem (obj);
+			foreach (object item in ItemsSource) {
+				AddItem (item);
 			}
 		}
 		#endregion
 
 		#region Notification Raisers
 
-		void OnItemsChanged (object obj, NotifyCollectionChangedEventArgs e) {
+		void OnItemsChanged (object sender, NotifyCollectionChangedEventArgs e) {
 			if (e.OldItems != null) {
 				foreach (object item in e.OldItems) {
 					RemoveItem (item);
@@ -281,13 +281,13 @@ namespace WeldeRex.Shared.Control {
 			}
 		}
 
-		void RaiseItemSelectedChanged (object obj, EventArgs e) {
-			View v = (View)obj;
-			HItem h = GetItemFromView (v);
+		void RaiseItemSelectedChanged (object sender, EventArgs e) {
+			View view = (View)sender;
+			HItem holder = GetItemFromView (view);
 
 			HItemsViewEventArgs args = new HItemsViewEventArgs {
-				Template = h.View,
-				Data = h.Data
+				Template = holder.View,
+				Data = holder.Data
 			};
 			if (ItemIsSelected (args.Template)) {
 				UnselectItem (args.Template);

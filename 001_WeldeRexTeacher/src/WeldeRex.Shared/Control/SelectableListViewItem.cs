@@ -5,8 +5,8 @@ using XFShapeView;
 
 namespace WeldeRex.Shared.Control {
     public class SelectableListViewItem : Grid {
-        public static readonly BindableProperty ShapeTypeProperty = BindableProperty.Create("ShapeType", typeof(ShapeType), typeof(SelectableListViewItem), ShapeType.Circle, BindingMode.OneWay, null, null, (BindableObject obj, object oldValue, object newValue) => {
-            var view = obj as SelectableListViewItem;
+        public static readonly BindableProperty ShapeTypeProperty = BindableProperty.Create("ShapeType", typeof(ShapeType), typeof(SelectableListViewItem), ShapeType.Circle, BindingMode.OneWay, null, null, (BindableObject bindable, object oldValue, object newValue) => {
+            var view = bindable as SelectableListViewItem;
             view._contianer.ShapeType = (ShapeType)newValue;
             if (view._contianer.ShapeType == ShapeType.Box)
                 view._contianer.CornerRadius = 10;
@@ -21,8 +21,8 @@ namespace WeldeRex.Shared.Control {
             }
         }
 
-        public static readonly BindableProperty SelectedColorProperty = BindableProperty.Create("SelectedColor", typeof(Color), typeof(SelectableListViewItem), Color.White, BindingMode.OneWay, null, null, (BindableObject obj, object oldValue, object newValue) => {
-            var view = obj as SelectableListViewItem;
+        public static readonly BindableProperty SelectedColorProperty = BindableProperty.Create("SelectedColor", typeof(Color), typeof(SelectableListViewItem), Color.White, BindingMode.OneWay, null, null, (BindableObject bindable, object oldValue, object newValue) => {
+            var view = bindable as SelectableListViewItem;
             if (view.IsSelected)
                 view._contianer.Color = (Color)newValue;
         });
@@ -47,8 +47,8 @@ namespace WeldeRex.Shared.Control {
             }
         }
 
-        public static readonly BindableProperty NormalTextColorProperty = BindableProperty.Create("NormalTextColor", typeof(Color), typeof(SelectableListViewItem), Color.Default, BindingMode.OneWay, null, (BindableObject obj, object oldValue, object newValue) => {
-            var view = obj as SelectableListViewItem;
+        public static readonly BindableProperty NormalTextColorProperty = BindableProperty.Create("NormalTextColor", typeof(Color), typeof(SelectableListViewItem), Color.Default, BindingMode.OneWay, null, (BindableObject bindable, object oldValue, object newValue) => {
+            var view = bindable as SelectableListViewItem;
             if (view.IsSelected == false && view.SpecialState == false)
                 view._label.TextColor = (Color)newValue;
         }, null, null);
@@ -62,8 +62,8 @@ namespace WeldeRex.Shared.Control {
             }
         }
 
-        public static readonly BindableProperty FillTextColorProperty = BindableProperty.Create("FillTextColor", typeof(Color), typeof(SelectableListViewItem), Color.White, BindingMode.OneWay, null, (BindableObject obj, object oldValue, object newValue) => {
-            var view = obj as SelectableListViewItem;
+        public static readonly BindableProperty FillTextColorProperty = BindableProperty.Create("FillTextColor", typeof(Color), typeof(SelectableListViewItem), Color.White, BindingMode.OneWay, null, (BindableObject bindable, object oldValue, object newValue) => {
+            var view = bindable as SelectableListViewItem;
             if (view.IsSelected == true || view.SpecialState == true)
                 view._label.TextColor = (Color)newValue;
         }, null, null);
@@ -183,9 +183,9 @@ namespace WeldeRex.Shared.Control {
             }
         }
 
-        public static readonly BindableProperty MarkImageSourceProperty = BindableProperty.Create("MarkImageSource", typeof(string), typeof(SelectableListViewItem), null, BindingMode.OneWay, null, delegate (BindableObject obj, object oldValue, object newValue) {
-            var tmp = obj as SelectableListViewItem;
-            tmp._markImage.Source = (string)newValue;
+        public static readonly BindableProperty MarkImageSourceProperty = BindableProperty.Create("MarkImageSource", typeof(string), typeof(SelectableListViewItem), null, BindingMode.OneWay, null, delegate (BindableObject bindable, object oldValue, object newValue) {
+            var view = bindable as SelectableListViewItem;
+            view._markImage.Source = (string)newValue;
         }, null, null);
         public string MarkImageSource {
             get { return (string)GetValue(MarkImageSourceProperty); }

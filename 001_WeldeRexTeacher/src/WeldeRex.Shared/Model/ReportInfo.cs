@@ -144,8 +144,7 @@ namespace WeldeRex.Shared.Model
 
         protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
         {
-            var handler = PropertyChanged;
-            handler?.Invoke(this, eventArgs);
+            PropertyChanged?.Invoke(this, eventArgs);
         }
     }
 }

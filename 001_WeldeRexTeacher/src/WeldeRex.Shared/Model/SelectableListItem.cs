@@ -11,7 +11,7 @@ namespace WeldeRex.Shared.Model
         private int id;
         private string content;
         private bool isSelected;
-        private bool checkItem;
+        private bool isChecked;
         private bool uncertain;
 
         public int Id
@@ -55,12 +55,12 @@ namespace WeldeRex.Shared.Model
 
         public bool Checked
         {
-            get => checkItem;
+            get => isChecked;
             set
             {
-                if (checkItem == value)
+                if (isChecked == value)
                     return;
-                checkItem = value;
+                isChecked = value;
                 OnPropertyChanged(nameof(Checked).GetModelPropertyChangedEvent());
                 OnPropertyChanged(nameof(Checked).GetInnerPropertyChangedEvent());
             }
@@ -84,8 +84,7 @@ namespace WeldeRex.Shared.Model
 
         protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
         {
-            var handler = PropertyChanged;
-            handler?.Invoke(this, eventArgs);
+            PropertyChanged?.Invoke(this, eventArgs);
         }
     }
 }

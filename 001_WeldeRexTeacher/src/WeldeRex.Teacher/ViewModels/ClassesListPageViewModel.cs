@@ -161,7 +161,7 @@ namespace WeldeRex.Teacher
 
                 if (dataResult.Code == RequestResultCode.Success)
                 {
-                    var anonymity = new[]
+                    var teacherClasses = new[]
                     {
                         new
                         {
@@ -179,20 +179,20 @@ namespace WeldeRex.Teacher
                         }
                     }.ToList();
 
-                    anonymity = JsonConvert.DeserializeAnonymousType(dataResult.Data.ToString(), anonymity);
+                    teacherClasses = JsonConvert.DeserializeAnonymousType(dataResult.Data.ToString(), teacherClasses);
 
-                    if (anonymity == null)
+                    if (teacherClasses == null)
                     {
                         return null;
                     }
 
                     var result = new List<TeacherList>();
 
-                    foreach (var grouptByTeacherClass in anonymity.GroupBy(a => a.teacher_id).ToList())
+                    foreach (var teacherGroup in teacherClasses.GroupBy(a => a.teacher_id).ToList())
                     {
                         SimpleTeacherInfo teacherInfo = null;
 
-                        foreach (var item in grouptByTeacherClass)
+                        foreach (var item in teacherGroup)
                         {
                             if (teacherInfo == null)
                             {
@@ -213,7 +213,7 @@ namespace WeldeRex.Teacher
                                 CurrentBook = item.course_name,
                                 Points = item.points ?? 0,
                                 CourseId = item.course_id,
-                                IsNoClass = grouptByTeacherClass.Count() == 1 && string.IsNullOrEmpty(item.class_name),
+                                IsNoClass = teacherGroup.Count() == 1 && string.IsNullOrEmpty(item.class_name),
                                 StudentCounts = item.student_num ?? 0
                             };
 
@@ -286,10 +286,10 @@ namespace WeldeRex.Teacher
         {
             get
             {
-                return new AwaitCommand(async (a, b) =>
+                return new AwaitCommand(async (item, tcs) =>
                 {
                     await CoreMethods.PopPageModel(false, true);
-                    b.SetResult(true);
+                    tcs.SetResult(true);
                 });
             }
         }

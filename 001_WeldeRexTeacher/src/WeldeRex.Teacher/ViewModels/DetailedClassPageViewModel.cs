@@ -219,9 +219,9 @@ namespace WeldeRex.Teacher
             else
             {
                 //其他
-                List<object> obj = initData as List<object>;
-                _classId = Convert.ToInt32(obj[0]);
-                CanEdit = Convert.ToBoolean(obj[1]);
+                List<object> initArgs = initData as List<object>;
+                _classId = Convert.ToInt32(initArgs[0]);
+                CanEdit = Convert.ToBoolean(initArgs[1]);
             }
             //加载班级信息
             LoadClassInfo();

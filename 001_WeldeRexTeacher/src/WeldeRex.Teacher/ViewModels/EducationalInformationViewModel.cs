@@ -71,21 +71,21 @@ namespace WeldeRex.Teacher
                 {
                     {"op","0" }
                 }, "class", "man_request",false).Result;
-                List<EducationalNews> col;
+                List<EducationalNews> newsList;
                 if (res.Code == RequestResultCode.Success)
                 {
-                    col = JsonConvert.DeserializeObject<List<EducationalNews>>(res.Data.ToString());
-                    if (col == null)
+                    newsList = JsonConvert.DeserializeObject<List<EducationalNews>>(res.Data.ToString());
+                    if (newsList == null)
                     {
-                        col = new List<EducationalNews>();
+                        newsList = new List<EducationalNews>();
                     }
-                    col = col.OrderByDescending(x => x.SendTime).ToList();
+                    newsList = newsList.OrderByDescending(x => x.SendTime).ToList();
                 }
                 else
                 {
-                    col = new List<EducationalNews>();
+                    newsList = new List<EducationalNews>();
                 }
-                var ret = new List<ServerCommonMessage>(col.Select(x => new ServerCommonMessage
+                var ret = new List<ServerCommonMessage>(newsList.Select(x => new ServerCommonMessage
                 {
                     AttachData = x.Id,
                     Title = x.NewsDetail,
@@ -141,18 +141,18 @@ namespace WeldeRex.Teacher
                 }, "class", "man_request", false).Result;
                 if (res.Code == RequestResultCode.Success)
                 {
-                    List<EducationalNews> col = JsonConvert.DeserializeObject<List<EducationalNews>>(res.Data.ToString());
-                    if (col != null && col.Count > 0)
+                    List<EducationalNews> newsList = JsonConvert.DeserializeObject<List<EducationalNews>>(res.Data.ToString());
+                    if (newsList != null && newsList.Count > 0)
                     {
                         //解析信息
-                        var n = col[0];
+                        var news = newsList[0];
                         return new ServerCommonMessage
                         {
-                            AttachData = n.Id,
-                            Title = n.NewsDetail,
-                            Content = n.NewsDetail,
-                            FromUser = n.SenderName,
-                            SendTime = n.SendTime,
+                            AttachData = news.Id,
+                            Title = news.NewsDetail,
+                            Content = news.NewsDetail,
+                            FromUser = news.SenderName,
+                            SendTime = news.SendTime,
                             Type = ServerMessageType.User
                         };
                     }
@@ -163,14 +163,14 @@ namespace WeldeRex.Teacher
                 News.Insert(0, msg);
         }
 
-        private async void Current_CommonMessageAdded(string obj)
+        private async void Current_CommonMessageAdded(string id)
         {
             var msg = await Task.Run(async () =>
             {
                 //从服务器下载消息
                 var res = await RestService.SendRequest(new Dictionary<string, string>
                 {
-                    { "id",obj }
+                    { "id",id }
                 }, "common", "message", false);
                 List<ServerCommonMessage> notifications;
                 if (res.Code == RequestResultCode.Success)

@@ -141,9 +141,9 @@ namespace WeldeRex.Teacher
         }
 
         public ICommand BackCommand{
-            get => new AwaitCommand(delegate (object a, TaskCompletionSource<object> b){
+            get => new AwaitCommand(delegate (object obj, TaskCompletionSource<object> tcs){
                 CoreMethods.PopPageModel(true, true);
-                b.SetResult(true);
+                tcs.SetResult(true);
             });
         }
 
@@ -161,7 +161,7 @@ namespace WeldeRex.Teacher
                     tcs.SetResult(true);
                     return;
                 }
-                RequestResult model = await RestService.SendRequest(new System.Collections.Generic.Dictionary<string, string>{
+                RequestResult result = await RestService.SendRequest(new System.Collections.Generic.Dictionary<string, string>{
                     {
                         "account",
                         PhoneNumber
@@ -171,9 +171,9 @@ namespace WeldeRex.Teacher
                         LoginInfo.Role
                     }
                 }, "account", "send_msg");
-                if (model.Code != RequestResultCode.Success)
+                if (result.Code != RequestResultCode.Success)
                 {
-                    await CoreMethods.DisplayAlert("错误", model.Data.ToString(), "确定");
+                    await CoreMethods.DisplayAlert("错误", result.Data.ToString(), "确定");
                     tcs.SetResult(true);
                     return;
                 }
@@ -202,7 +202,7 @@ namespace WeldeRex.Teacher
                     await CoreMethods.DisplayAlert("错误", "请使用刚刚输入的手机号码", "确定");
                     return;
                 }
-                RequestResult model = await RestService.SendRequest(new System.Collections.Generic.Dictionary<string, string>{
+                RequestResult result = await RestService.SendRequest(new System.Collections.Generic.Dictionary<string, string>{
                     {
                     "account",
                     PhoneNumber
@@ -212,10 +212,10 @@ namespace WeldeRex.Teacher
                         ValidText
                     }
                 }, "account", "check_msg");
-                if (model.Code == RequestResultCode.Success)
+                if (result.Code == RequestResultCode.Success)
                     IsModifyVisible = true;
                 else
-                    await CoreMethods.DisplayAlert("错误", model.Data.ToString(), "确定");
+                    await CoreMethods.DisplayAlert("错误", result.Data.ToString(), "确定");
             });
         }
 
@@ -237,7 +237,7 @@ namespace WeldeRex.Teacher
                 }
                 if (NewPassword == ConfirmNewPassword)
                 {
-                    RequestResult model = await RestService.SendRequest(new System.Collections.Generic.Dictionary<string, string>{
+                    RequestResult result = await RestService.SendRequest(new System.Collections.Generic.Dictionary<string, string>{
                         {
                         "role",
                         LoginInfo.Role
@@ -251,7 +251,7 @@ namespace WeldeRex.Teacher
                             NewPassword
                         }
                     }, "account", "reset_password");
-                    if (model.Code == RequestResultCode.Success)
+                    if (result.Code == RequestResultCode.Success)
                     {
                         await CoreMethods.DisplayAlert("成功", "密码重置成功，请登录", "确定");
                         tcs.SetResult(true);
@@ -261,7 +261,7 @@ namespace WeldeRex.Teacher
                     }
                     else
                     {
-                        await CoreMethods.DisplayAlert("错误", model.Data.ToString(), "确定");
+                        await CoreMethods.DisplayAlert("错误", result.Data.ToString(), "确定");
                         tcs.SetResult(true);
                     }
                 }

@@ -115,9 +115,9 @@ namespace WeldeRex.Teacher
         }
 
         public ICommand OnCheckBoxTappedCommand{
-            get => new AwaitCommand(delegate (object s, TaskCompletionSource<object> tsc){
+            get => new AwaitCommand(delegate (object obj, TaskCompletionSource<object> tcs){
                 AutoLoginSwitch = !AutoLoginSwitch;
-                tsc.SetResult(true);
+                tcs.SetResult(true);
             });
         }
 

@@ -277,10 +277,10 @@ namespace WeldeRex.Teacher
         /// <summary>
         /// 返回命令
         /// </summary>
-        public ICommand BackCommand => new AwaitCommand((a, b) =>
+        public ICommand BackCommand => new AwaitCommand((obj, tcs) =>
         {
             CoreMethods.PopPageModel(true, true);
-            b.SetResult(true);
+            tcs.SetResult(true);
         });
 
         /// <summary>

@@ -165,10 +165,10 @@ namespace WeldeRex.Teacher
 
                     if (args != null)
                     {
-                        var model = args.ItemData as TeacherInfo;
-                        if (model != null)
+                        var teacher = args.ItemData as TeacherInfo;
+                        if (teacher != null)
                         {
-                            if (model.IsAdd)
+                            if (teacher.IsAdd)
                             {
                                 await CoreMethods.PushPageModel<AddTeacherPageViewModel>();
                             }
@@ -187,13 +187,13 @@ namespace WeldeRex.Teacher
 
             TeacherInfos = await Task.Run(() =>
             {
-                List<TeacherInfo> _TeacherInfos = null;
-                var request = RestService.SendRequest(new Dictionary<string, string>
+                List<TeacherInfo> teacherInfos = null;
+                var result = RestService.SendRequest(new Dictionary<string, string>
              {
                  {"op","0" },
              }, "teacher", "man_team").Result;
 
-                if (request.Code == RequestResultCode.Success)
+                if (result.Code == RequestResultCode.Success)
                 {
                     var teacherTeam = new
                     {
@@ -201,15 +201,15 @@ namespace WeldeRex.Teacher
                         list = new ObservableCollection<TeacherInfo>()
                     };
 
-                    teacherTeam = JsonConvert.DeserializeAnonymousType(request.Data.ToString(), teacherTeam);
+                    teacherTeam = JsonConvert.DeserializeAnonymousType(result.Data.ToString(), teacherTeam);
 
                     if (teacherTeam == null)
-                        _TeacherInfos = new List<TeacherInfo>();
+                        teacherInfos = new List<TeacherInfo>();
                     else
                     {
                         TeamId = teacherTeam.team.id;
                         SchoolName = teacherTeam.team.team_name;
-                        _TeacherInfos = new List<TeacherInfo>(
+                        teacherInfos = new List<TeacherInfo>(
                             teacherTeam.list
                             .OrderByDescending(x => x.Points)
                             .ThenBy(x => x.Id));
@@ -217,16 +217,16 @@ namespace WeldeRex.Teacher
                 }
                 else
                 {
-                    _TeacherInfos = new List<TeacherInfo>();
+                    teacherInfos = new List<TeacherInfo>();
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        await CoreMethods.DisplayAlert("错误", request.Data.ToString(), "确定");
+                        await CoreMethods.DisplayAlert("错误", result.Data.ToString(), "确定");
                     });
                 }
 
-                _TeacherInfos.Add(new TeacherInfo() { IsAdd = true });
+                teacherInfos.Add(new TeacherInfo() { IsAdd = true });
 
-                return _TeacherInfos;
+                return teacherInfos;
             });
 
             IsLoading = false;
@@ -239,15 +239,15 @@ namespace WeldeRex.Teacher
                 return new AwaitCommand(async (obj, tcs) =>
                 {
                     TeacherInfo info = obj as TeacherInfo;
-                    var re = await CoreMethods.DisplayAlert("提示", "您确定要从本教务组移除该老师？（该老师所管理班级将会自动转入您名下）", "确定", "取消");
-                    if (re && info != null)
+                    var confirmed = await CoreMethods.DisplayAlert("提示", "您确定要从本教务组移除该老师？（该老师所管理班级将会自动转入您名下）", "确定", "取消");
+                    if (confirmed && info != null)
                     {
-                        var request = await RestService.SendRequest(new Dictionary<string, string>
+                        var result = await RestService.SendRequest(new Dictionary<string, string>
                         {
                             { "tid", info.Id }
                         }, "teacher", "remove");
 
-                        if (request.Code == RequestResultCode.Success)
+                        if (result.Code == RequestResultCode.Success)
                         {
                             _isChanged = true;
                             LoadDataInfo();
@@ -255,7 +255,7 @@ namespace WeldeRex.Teacher
                         }
                         else
                         {
-                            await CoreMethods.DisplayAlert("错误", request.Data.ToString(), "确定");
+                            await CoreMethods.DisplayAlert("错误", result.Data.ToString(), "确定");
                         }
                     }
 

@@ -199,16 +199,16 @@ namespace WeldeRex.Teacher
                 string[] labels = temp.Split(new string[] { " " }, StringSplitOptions.None);
                 if (temp.StartsWith(" "))
                 {
-                    CustomLabel a = new CustomLabel(" ");
-                    stackLayout.Children.Add(a);
-                    returnViews.Add(a);
+                    CustomLabel spaceLabel = new CustomLabel(" ");
+                    stackLayout.Children.Add(spaceLabel);
+                    returnViews.Add(spaceLabel);
                 }
                 for (int j = 0; j < labels.Length; j++)
                 {
                     string label = labels[j];
                     if (!string.IsNullOrEmpty(label))
                     {
-                        List<string> temps = new List<string>();
+                        List<string> pieces = new List<string>();
                         string laststring = "";
                         for (int i = 0; i < label.Length; i++)
                         {
@@ -216,51 +216,51 @@ namespace WeldeRex.Teacher
 
                             if (laststring == "")
                             {
-                                temps.Add(word);
+                                pieces.Add(word);
                             }
                             else
                             {
                                 if (word == "_" && laststring == "_" || word != "_" && laststring != "_")
                                 {
-                                    temps[temps.Count - 1] = temps[temps.Count - 1] + word;
+                                    pieces[pieces.Count - 1] = pieces[pieces.Count - 1] + word;
                                 }
                                 else if (word == "_" && laststring != "_" || word != "_" && laststring == "_")
                                 {
-                                    temps.Add(word);
+                                    pieces.Add(word);
                                 }
                             }
                             laststring = word;
                         }
 
-                        foreach (var t in temps)
+                        foreach (var piece in pieces)
                         {
-                            if (t.Contains("_") == true)
+                            if (piece.Contains("_") == true)
                             {
-                                object c = new HomeworkEntry();
-                                var size = DependencyService.Get<ITextMeter>().MeasureLabelTextWidth(t, Device.GetNamedSize(NamedSize.Large, typeof(Label)));
+                                var entry = new HomeworkEntry();
+                                var size = DependencyService.Get<ITextMeter>().MeasureLabelTextWidth(piece, Device.GetNamedSize(NamedSize.Large, typeof(Label)));
 
-                                (c as HomeworkEntry).WidthRequest = size.Width + 10;
-                                (c as HomeworkEntry).HeightRequest = size.Height + heightExtra;
-                                returnUnderLineEntrys.Add(c as HomeworkEntry);
-                                returnAllobjects.Add(c);
+                                entry.WidthRequest = size.Width + 10;
+                                entry.HeightRequest = size.Height + heightExtra;
+                                returnUnderLineEntrys.Add(entry);
+                                returnAllobjects.Add(entry);
 
-                                var d = new CustomLabel(t);
-                                returnAllobjectsforL3.Add(d);
-                                returnUnderLineLabels.Add(d);
+                                var blankLabel = new CustomLabel(piece);
+                                returnAllobjectsforL3.Add(blankLabel);
+                                returnUnderLineLabels.Add(blankLabel);
                             }
                             else
                             {
 
-                                var label1 = new CustomLabel(t);
-                                returnAllobjects.Add(label1);
-                                returnAllobjectsforL3.Add(label1);
-                                returnNoUnderLinelabels.Add(label1 as CustomLabel);
+                                var textLabel = new CustomLabel(piece);
+                                returnAllobjects.Add(textLabel);
+                                returnAllobjectsforL3.Add(textLabel);
+                                returnNoUnderLinelabels.Add(textLabel);
                             }
                         }
 
-                        var b = new CustomLabel(label);
-                        stackLayout.Children.Add(b);
-                        returnViews.Add(b);
+                        var wordLabel = new CustomLabel(label);
+                        stackLayout.Children.Add(wordLabel);
+                        returnViews.Add(wordLabel);
                         if (j != labels.Length - 1 || temp.EndsWith(" "))
                         {
                             returnAllobjects.Add(new CustomLabel(" "));
@@ -276,13 +276,13 @@ namespace WeldeRex.Teacher
 
         public void SetColor(Color color)
         {
-            foreach (var v in stackLayout.Children)
+            foreach (var child in stackLayout.Children)
             {
-                if (!SetLabelTextColor(v as CustomLabel, color))
+                if (!SetLabelTextColor(child as CustomLabel, color))
                 {
-                    foreach (var v2 in ((Grid)v).Children)
+                    foreach (var gridChild in ((Grid)child).Children)
                     {
-                        SetLabelTextColor(v2 as CustomLabel, color);
+                        SetLabelTextColor(gridChild as CustomLabel, color);
                     }
                 }
             }
@@ -310,13 +310,13 @@ namespace WeldeRex.Teacher
 
         public void SetFontSize(double fontSize)
         {
-            foreach (var v in stackLayout.Children)
+            foreach (var child in stackLayout.Children)
             {
-                if (!SetLabelFontSize(v as CustomLabel, fontSize))
+                if (!SetLabelFontSize(child as CustomLabel, fontSize))
                 {
-                    foreach (var v2 in ((Grid)v).Children)
+                    foreach (var gridChild in ((Grid)child).Children)
                     {
-                        SetLabelFontSize(v2 as CustomLabel, fontSize);
+                        SetLabelFontSize(gridChild as CustomLabel, fontSize);
                     }
                 }
             }

@@ -150,7 +150,7 @@ namespace WeldeRex.Teacher
                         }
 
                         string strAnswer = "";
-                        if (answerEntryDic.ContainsKey(i) && answerEntryDic[i] is object && answerEntryDic[i].Count() > 0)
+                        if (answerEntryDic.ContainsKey(i) && answerEntryDic[i] != null && answerEntryDic[i].Count() > 0)
                         {
                             foreach (HomeworkEntry item in answerEntryDic[i])
                             {
@@ -267,13 +267,13 @@ namespace WeldeRex.Teacher
 					OneToOneMode = false;
 				}
 			}
-			foreach (var item in ItemCollection)
+			foreach (var group in ItemCollection)
 			{
-				double height = item.Count() * (eachLineHeight + eachBlank) + eachBlank;
+				double height = group.Count() * (eachLineHeight + eachBlank) + eachBlank;
 				if (maxHeight < height)
 				{
 					maxHeight = height;
-					dataLineNumber = item.Count();
+					dataLineNumber = group.Count();
 				}
 			}
 			HeightRequest = maxHeight;
@@ -305,13 +305,13 @@ namespace WeldeRex.Teacher
 				}
 				answerDic.Add(dict);
 			}
-			foreach (var item in ItemCollection)
+			foreach (var group in ItemCollection)
 			{
-				if (item == null || item.Count == 0)
+				if (group == null || group.Count == 0)
 				{
 					continue;
 				}
-				AddChild(item, groupIndex * 2);
+				AddChild(group, groupIndex * 2);
 				groupIndex++;
 			}
 		}
@@ -322,61 +322,61 @@ namespace WeldeRex.Teacher
 				return;
 			if (isTwoCol)
 			{
-				List<string> list = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
-				for (int i = 0; i < list.Count; i++)
+				List<string> answers = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
+				for (int i = 0; i < answers.Count; i++)
 				{
-					if (list[i].Contains("|"))
+					if (answers[i].Contains("|"))
 					{
-						List<string> CorrectAnswer = list[i].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
+						List<string> answerParts = answers[i].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
 						if (answerEntryDic.ContainsKey(i))
 						{
-							for (int j = 0; j < CorrectAnswer.Count; j++)
+							for (int j = 0; j < answerParts.Count; j++)
 							{
 								if (j == 0)
 								{
-									if (!string.IsNullOrEmpty(CorrectAnswer[0]) && CorrectAnswer[0] != " " && CorrectAnswer[0] != "-1")
+									if (!string.IsNullOrEmpty(answerParts[0]) && answerParts[0] != " " && answerParts[0] != "-1")
 									{
-										ConnectionGridItem t1 = FindItemCollection(originItemCollection[0][int.Parse(CorrectAnswer[0]) - 1]);
-										ConnectionGridItem t2 = FindItemCollection(originItemCollection[1][i]);
-										if (t1 is object && t2 is object)
+										ConnectionGridItem leftItem = FindItemCollection(originItemCollection[0][int.Parse(answerParts[0]) - 1]);
+										ConnectionGridItem rightItem = FindItemCollection(originItemCollection[1][i]);
+										if (leftItem != null && rightItem != null)
 										{
-											ConnectTo(t1);
-											ConnectTo(t2);
+											ConnectTo(leftItem);
+											ConnectTo(rightItem);
 										}
 									}
 									continue;
 								}
-								if (!string.IsNullOrEmpty(CorrectAnswer[j]) && CorrectAnswer[j] != " ")
+								if (!string.IsNullOrEmpty(answerParts[j]) && answerParts[j] != " ")
 								{
-									answerEntryDic[i][j - 1].Text = CorrectAnswer[j];
+									answerEntryDic[i][j - 1].Text = answerParts[j];
 								}
 							}
 						}
 						else
 						{
-							foreach (string item in CorrectAnswer)
+							foreach (string answerPart in answerParts)
 							{
-								if (!string.IsNullOrEmpty(item) && item != " " && item != "-1")
+								if (!string.IsNullOrEmpty(answerPart) && answerPart != " " && answerPart != "-1")
 								{
-									ConnectionGridItem connectionGridItem = FindItemCollection(originItemCollection[0][int.Parse(item) - 1]);
-									ConnectionGridItem connectionGridItem2 = FindItemCollection(originItemCollection[1][i]);
-									if (connectionGridItem is object && connectionGridItem2 is object)
+									ConnectionGridItem leftItem = FindItemCollection(originItemCollection[0][int.Parse(answerPart) - 1]);
+									ConnectionGridItem rightItem = FindItemCollection(originItemCollection[1][i]);
+									if (leftItem != null && rightItem != null)
 									{
-										ConnectTo(connectionGridItem);
-										ConnectTo(connectionGridItem2);
+										ConnectTo(leftItem);
+										ConnectTo(rightItem);
 									}
 								}
 							}
 						}
 					}
-					else if (!string.IsNullOrEmpty(list[i]) && list[i] != " " && list[i] != "-1")
+					else if (!string.IsNullOrEmpty(answers[i]) && answers[i] != " " && answers[i] != "-1")
 					{
-						ConnectionGridItem connectionGridItem3 = FindItemCollection(originItemCollection[0][int.Parse(list[i]) - 1]);
-						ConnectionGridItem connectionGridItem4 = FindItemCollection(originItemCollection[1][i]);
-						if (connectionGridItem3 is object && connectionGridItem4 is object)
+						ConnectionGridItem leftItem = FindItemCollection(originItemCollection[0][int.Parse(answers[i]) - 1]);
+						ConnectionGridItem rightItem = FindItemCollection(originItemCollection[1][i]);
+						if (leftItem != null && rightItem != null)
 						{
-							ConnectTo(connectionGridItem3);
-							ConnectTo(connectionGridItem4);
+							ConnectTo(leftItem);
+							ConnectTo(rightItem);
 						}
 					}
 				}
@@ -386,47 +386,46 @@ namespace WeldeRex.Teacher
 			List<int> zValue = new List<int>();
 			if (!string.IsNullOrEmpty(CorrectAnswer))
 			{
-				string[] array = CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None);
-				string[] array2 = array;
-				foreach (string text in array2)
+				string[] correctRows = CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None);
+				foreach (string correctRow in correctRows)
 				{
-					string[] array3 = text.Split(new string[] { "|" }, StringSplitOptions.None);
-					xValue.Add(int.Parse(array3[0]));
-					zValue.Add(int.Parse(array3[1]));
+					string[] rowValues = correctRow.Split(new string[] { "|" }, StringSplitOptions.None);
+					xValue.Add(int.Parse(rowValues[0]));
+					zValue.Add(int.Parse(rowValues[1]));
 				}
 			}
-			List<string> list2 = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
-			for (int num = 0; num < list2.Count; num++)
+			List<string> rowAnswers = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
+			for (int row = 0; row < rowAnswers.Count; row++)
 			{
-				List<string> list3 = list2[num].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
-				int num2 = xValue[num];
-				if (list3[0] != "-1")
+				List<string> answerParts = rowAnswers[row].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
+				int correctMiddleNumber = xValue[row];
+				if (answerParts[0] != "-1")
 				{
-					ConnectionGridItem connectionGridItem5 = FindItemCollection(originItemCollection[0][num]);
-					ConnectionGridItem connectionGridItem6 = FindItemCollection(originItemCollection[1][int.Parse(list3[0]) - 1]);
-					if (connectionGridItem5 is object && connectionGridItem6 is object)
+					ConnectionGridItem leftItem = FindItemCollection(originItemCollection[0][row]);
+					ConnectionGridItem middleItem = FindItemCollection(originItemCollection[1][int.Parse(answerParts[0]) - 1]);
+					if (leftItem != null && middleItem != null)
 					{
-						ConnectTo(connectionGridItem5);
-						ConnectTo(connectionGridItem6);
+						ConnectTo(leftItem);
+						ConnectTo(middleItem);
 					}
-					if (list3[1] != "-1")
+					if (answerParts[1] != "-1")
 					{
-						ConnectionGridItem connectionGridItem7 = FindItemCollection(originItemCollection[2][int.Parse(list3[1]) - 1]);
-						if (FindItemCollection(originItemCollection[1][num2 - 1]) is object && connectionGridItem7 is object)
+						ConnectionGridItem rightItem = FindItemCollection(originItemCollection[2][int.Parse(answerParts[1]) - 1]);
+						if (FindItemCollection(originItemCollection[1][correctMiddleNumber - 1]) != null && rightItem != null)
 						{
-							ConnectTo(FindItemCollection(originItemCollection[1][num2 - 1]));
-							ConnectTo(connectionGridItem7);
+							ConnectTo(FindItemCollection(originItemCollection[1][correctMiddleNumber - 1]));
+							ConnectTo(rightItem);
 						}
 					}
 				}
-				else if (list3[1] != "-1")
+				else if (answerParts[1] != "-1")
 				{
-					ConnectionGridItem connectionGridItem8 = FindItemCollection(originItemCollection[1][num2 - 1]);
-					ConnectionGridItem connectionGridItem9 = FindItemCollection(originItemCollection[2][int.Parse(list3[1]) - 1]);
-					if (connectionGridItem8 is object && connectionGridItem9 is object)
+					ConnectionGridItem middleItem = FindItemCollection(originItemCollection[1][correctMiddleNumber - 1]);
+					ConnectionGridItem rightItem = FindItemCollection(originItemCollection[2][int.Parse(answerParts[1]) - 1]);
+					if (middleItem != null && rightItem != null)
 					{
-						ConnectTo(connectionGridItem8);
-						ConnectTo(connectionGridItem9);
+						ConnectTo(middleItem);
+						ConnectTo(rightItem);
 					}
 				}
 			}
@@ -434,13 +433,13 @@ namespace WeldeRex.Teacher
 
 		private ConnectionGridItem FindItemCollection(string originString)
 		{
-			foreach (List<ConnectionGridItem> item in ItemCollection)
+			foreach (List<ConnectionGridItem> group in ItemCollection)
 			{
-				foreach (ConnectionGridItem item2 in item)
+				foreach (ConnectionGridItem item in group)
 				{
-					if (item2.Content == originString)
+					if (item.Content == originString)
 					{
-						return item2;
+						return item;
 					}
 				}
 			}
@@ -461,32 +460,32 @@ namespace WeldeRex.Teacher
 						view = new HorizontalThenVerticalWrapLayout();
 						view.HeightRequest = eachLineHeight;
 						view.WidthRequest = eachColWidth;
-						UnderlineLayout underlinUnderlineLayout = new UnderlineLayout(item.Content);
-						underlinUnderlineLayout.SetColor(Color.Green);
+						UnderlineLayout underlineLayout = new UnderlineLayout(item.Content);
+						underlineLayout.SetColor(Color.Green);
                         if(item.Temp != null && item.Temp.Contains("L7-3-2"))
                         {
                             whichIsText = originItemCollection[1].IndexOf(item.Content);
                             answerEntryDic[whichIsText] = new List<HomeworkEntry>();
                         }
 
-                        underlinUnderlineLayout.SetTapEvent(_itemTapGesture);
-						foreach (var item2 in underlinUnderlineLayout.returnAllobjects)
+                        underlineLayout.SetTapEvent(_itemTapGesture);
+						foreach (var part in underlineLayout.returnAllobjects)
 						{
-							if (item2 is HomeworkEntry)
+							if (part is HomeworkEntry)
 							{
                                 if (item.Temp != null && item.Temp.Contains("L7-3-2")) {
-                                    answerEntryDic[whichIsText].Add(item2 as HomeworkEntry);
+                                    answerEntryDic[whichIsText].Add(part as HomeworkEntry);
                                 }
-                                (view as HorizontalThenVerticalWrapLayout).Children.Add(item2 as HomeworkEntry);
+                                (view as HorizontalThenVerticalWrapLayout).Children.Add(part as HomeworkEntry);
                             }
-							else if (item2 is CustomLabel)
+							else if (part is CustomLabel)
 							{
-								(item2 as CustomLabel).TextColor = Color.Green;
-								(view as HorizontalThenVerticalWrapLayout).Children.Add(item2 as CustomLabel);
+								(part as CustomLabel).TextColor = Color.Green;
+								(view as HorizontalThenVerticalWrapLayout).Children.Add(part as CustomLabel);
 							}
-							else if (item2 is Grid)
+							else if (part is Grid)
 							{
-								(view as HorizontalThenVerticalWrapLayout).Children.Add(item2 as Grid);
+								(view as HorizontalThenVerticalWrapLayout).Children.Add(part as Grid);
 							}
 						}
 					}
@@ -577,7 +576,7 @@ namespace WeldeRex.Teacher
 				secondPoint = new Point(fromPoint.X, fromPoint.Y);
 			}
 
-			var realLayoutWidth = (Width - Math.Ceiling(ColumnDefinitions.Count / 2.0) * eachColWidth) / (int)((ColumnDefinitions.Count - 1) / 2);
+			var realLayoutWidth = (Width - Math.Ceiling(ColumnDefinitions.Count / 2.0) * eachColWidth) / ((ColumnDefinitions.Count - 1) / 2);
 
 			connectionLineWidth = realLayoutWidth;
 
@@ -611,11 +610,11 @@ namespace WeldeRex.Teacher
 
 		private Rectangle GetRealRect(Rectangle layoutBounds)
 		{
-			var width1 = layoutBounds.Width * Width;
-			var height1 = layoutBounds.Height * Height;
-			var x1 = (Width - width1) * layoutBounds.X;
-			var y1 = (Height - height1) * layoutBounds.Y;
-			return new Rectangle(x1, y1, width1, height1);
+			var width = layoutBounds.Width * Width;
+			var height = layoutBounds.Height * Height;
+			var x = (Width - width) * layoutBounds.X;
+			var y = (Height - height) * layoutBounds.Y;
+			return new Rectangle(x, y, width, height);
 		}
 
 		private void LineTapGesture_Tapped(object sender, EventArgs e)
@@ -636,15 +635,15 @@ namespace WeldeRex.Teacher
 			{
 				if (originItemCollection[0].Contains(line.From.Content))
 				{
-					int row1 = originItemCollection[0].IndexOf(line.From.Content);
-					int col = originItemCollection[1].IndexOf(line.To.Content);
-					answerDic[0][col].Remove(row1);
+					int leftIndex = originItemCollection[0].IndexOf(line.From.Content);
+					int rightIndex = originItemCollection[1].IndexOf(line.To.Content);
+					answerDic[0][rightIndex].Remove(leftIndex);
 				}
 				else if (originItemCollection[1].Contains(line.From.Content))
 				{
-					int row2 = originItemCollection[0].IndexOf(line.To.Content);
-					int col2 = originItemCollection[1].IndexOf(line.From.Content);
-					answerDic[0][col2].Remove(row2);
+					int leftIndex = originItemCollection[0].IndexOf(line.To.Content);
+					int rightIndex = originItemCollection[1].IndexOf(line.From.Content);
+					answerDic[0][rightIndex].Remove(leftIndex);
 				}
 				return;
 			}
@@ -653,9 +652,9 @@ namespace WeldeRex.Teacher
 			{
 				if (originItemCollection[1].Contains(line.To.Content))
 				{
-					int row = originItemCollection[0].IndexOf(line.From.Content);
-					int col2 = originItemCollection[1].IndexOf(line.To.Content);
-					answerDic[0][row].Remove(col2);
+					int leftIndex = originItemCollection[0].IndexOf(line.From.Content);
+					int rightIndex = originItemCollection[1].IndexOf(line.To.Content);
+					answerDic[0][leftIndex].Remove(rightIndex);
 				}
 				return;
 			}
@@ -664,26 +663,26 @@ namespace WeldeRex.Teacher
 			{
 				if (originItemCollection[0].Contains(line.To.Content))
 				{
-					int row3 = originItemCollection[0].IndexOf(line.To.Content);
-					int col3 = originItemCollection[1].IndexOf(line.From.Content);
-					answerDic[0][row3].Remove(col3);
+					int leftIndex = originItemCollection[0].IndexOf(line.To.Content);
+					int rightIndex = originItemCollection[1].IndexOf(line.From.Content);
+					answerDic[0][leftIndex].Remove(rightIndex);
 					return;
 				}
 
 				if (originItemCollection[2].Contains(line.To.Content))
 				{
-					int row4 = originItemCollection[1].IndexOf(line.From.Content);
-					int col4 = originItemCollection[2].IndexOf(line.To.Content);
-					answerDic[1][row4].Remove(col4);
+					int leftIndex = originItemCollection[1].IndexOf(line.From.Content);
+					int rightIndex = originItemCollection[2].IndexOf(line.To.Content);
+					answerDic[1][leftIndex].Remove(rightIndex);
 				}
 				return;
 			}
 
 			if (originItemCollection[2].Contains(line.From.Content) && originItemCollection[1].Contains(line.To.Content))
 			{
-				int row5 = originItemCollection[1].IndexOf(line.To.Content);
-				int col5 = originItemCollection[2].IndexOf(line.From.Content);
-				answerDic[1][row5].Remove(col5);
+				int leftIndex = originItemCollection[1].IndexOf(line.To.Content);
+				int rightIndex = originItemCollection[2].IndexOf(line.From.Content);
+				answerDic[1][leftIndex].Remove(rightIndex);
 			}
 		}
 
@@ -694,14 +693,14 @@ namespace WeldeRex.Teacher
 		/// <param name="e"></param>
 		private void ItemTapGesture_Tapped(object sender, EventArgs e)
 		{
-			foreach (var item in ItemCollection)
+			foreach (var group in ItemCollection)
 			{
-				if (item == null || item.Count <= 0)
+				if (group == null || group.Count <= 0)
 				{
 					continue;
 				}
 
-				var currentItem = item.FirstOrDefault(x => (x.View as Layout<View>).Children.Contains(sender));
+				var currentItem = group.FirstOrDefault(x => (x.View as Layout<View>).Children.Contains(sender));
 				if (currentItem != null)
 				{
 					ConnectTo(currentItem);

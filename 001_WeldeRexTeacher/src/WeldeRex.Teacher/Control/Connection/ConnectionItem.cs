@@ -16,7 +16,7 @@ namespace WeldeRex.Teacher
 		{
 			if (IsText)
 			{
-				foreach (var item in ((View as Layout<View>) as Layout<View>).Children)
+				foreach (var item in (View as Layout<View>).Children)
 				{
 					if (item is CustomLabel)
 					{
@@ -26,7 +26,7 @@ namespace WeldeRex.Teacher
 			}
 			else
 			{
-				foreach (var item in ((View as Layout<View>) as Layout<View>).Children)
+				foreach (var item in (View as Layout<View>).Children)
 				{
 					if (item is CustomImage)
 					{
@@ -39,7 +39,7 @@ namespace WeldeRex.Teacher
 		{
 			if (IsText)
 			{
-				foreach (var item in ((View as Layout<View>) as Layout<View>).Children)
+				foreach (var item in (View as Layout<View>).Children)
 				{
 					if (item is CustomLabel)
 					{
@@ -49,7 +49,7 @@ namespace WeldeRex.Teacher
 			}
 			else
 			{
-				foreach (var item in ((View as Layout<View>) as Layout<View>).Children)
+				foreach (var item in (View as Layout<View>).Children)
 				{
 					if (item is CustomImage)
 					{

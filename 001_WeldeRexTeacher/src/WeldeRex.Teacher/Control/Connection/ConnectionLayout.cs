@@ -189,15 +189,15 @@ namespace WeldeRex.Teacher
 							string outstring = "";
 							if (answerEntryDic.ContainsKey(o))
 							{
-								foreach (HomeworkEntry ent in answerEntryDic[o])
+								foreach (HomeworkEntry entry in answerEntryDic[o])
 								{
-									if (string.IsNullOrEmpty(ent.Text))
+									if (string.IsNullOrEmpty(entry.Text))
 									{
 										outstring += " |";
 									}
 									else
 									{
-										outstring += ent.Text + "|";
+										outstring += entry.Text + "|";
 									}
 								}
 								outstring = outstring.TrimEnd("|".ToCharArray());
@@ -220,41 +220,41 @@ namespace WeldeRex.Teacher
 						List<int> midanswer = new List<int>();
 						if (!string.IsNullOrEmpty(CorrectAnswer))
 						{
-							foreach (var c in CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None))
+							foreach (var correctRow in CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None))
 							{
-								string[] c2 = c.Split(new string[] { "|" }, StringSplitOptions.None);
-								rightanswer.Add(int.Parse(c2[0]));
-                                midanswer.Add(int.Parse(c2[1]));
+								string[] rowValues = correctRow.Split(new string[] { "|" }, StringSplitOptions.None);
+								rightanswer.Add(int.Parse(rowValues[0]));
+                                midanswer.Add(int.Parse(rowValues[1]));
                             }
 						}
 						for (int o = 0; o < answerDic[0].Count; o++)
 						{
 							var left="-1";
 							var right="-1";
-							int rg = rightanswer[o];//右边第几个字母,从1开始
+							int correctMiddleNumber = rightanswer[o];//右边第几个字母,从1开始
 							if (answerDic[0][o].Count==0)
 							{ 
 							   left = "-1";
-								if (answerDic[1][rg - 1].Count == 0)
+								if (answerDic[1][correctMiddleNumber - 1].Count == 0)
 								{
 									right = "-1";
 								}
 								else 
 								{
-										right = (answerDic[1][rg - 1][0] + 1).ToString();		
+										right = (answerDic[1][correctMiddleNumber - 1][0] + 1).ToString();		
 								}
 							}
 							else 
 							{								
 								left = (answerDic[0][o][0] + 1).ToString();
-								if (answerDic[1][rg-1].Count == 0)
+								if (answerDic[1][correctMiddleNumber-1].Count == 0)
 								{
 									right = "-1";
 								}
 								else
 								{
 
-									right = (answerDic[1][rg - 1][0] + 1).ToString();
+									right = (answerDic[1][correctMiddleNumber - 1][0] + 1).ToString();
 								}
 							}							
                           output = output + left + "|" + right + "||"; 
@@ -310,7 +310,7 @@ namespace WeldeRex.Teacher
             }
 
             var groupSize = 1d / (length + 1d);
-            int len = 0;
+            int groupIndex = 0;
             this.answerDic = new List<Dictionary<int, List<int>>>();
             if (ItemCollection.Count > 2)
             {
@@ -318,19 +318,19 @@ namespace WeldeRex.Teacher
             }
             for (int o = 0; o < ItemCollection.Count-1;o++)
             {
-                Dictionary<int, List<int>> p = new Dictionary<int, List<int>>();
+                Dictionary<int, List<int>> groupAnswers = new Dictionary<int, List<int>>();
                 for (int i = 0; i < originItemCollection[1].Count; i++)
                 {
-                    p[i] = new List<int>();
+                    groupAnswers[i] = new List<int>();
                 }
-                this.answerDic.Add(p);
+                this.answerDic.Add(groupAnswers);
             }
-            foreach (List<ConnectionItem> g in ItemCollection)
+            foreach (List<ConnectionItem> group in ItemCollection)
             {
-                if (g != null && g.Count != 0)
+                if (group != null && group.Count != 0)
                 {
-                    this.AddChild(g, len, (len * 2d / length), groupSize);
-                    len++;
+                    this.AddChild(group, groupIndex, (groupIndex * 2d / length), groupSize);
+                    groupIndex++;
                 }
             }
 		}
@@ -343,21 +343,21 @@ namespace WeldeRex.Teacher
                 if (isTwoCol)
                 {
 
-                    var b = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
-                    for (int i = 0; i < b.Count; i++)
+                    var answers = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
+                    for (int i = 0; i < answers.Count; i++)
                     {
-                        if (b[i].Contains("|"))
+                        if (answers[i].Contains("|"))
                         {
-                            var d = b[i].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
+                            var answerParts = answers[i].Split(new string[] { "|" }, StringSplitOptions.None).ToList();
                             if (answerEntryDic.ContainsKey(i))
                             {
-                                for (int e = 0; e < d.Count; e++)
+                                for (int partIndex = 0; partIndex < answerParts.Count; partIndex++)
                                 {
-                                    if (e == 0)
+                                    if (partIndex == 0)
                                     {
-                                        if (!string.IsNullOrEmpty(d[0]) && d[0] != " " && d[0]!="-1")
+                                        if (!string.IsNullOrEmpty(answerParts[0]) && answerParts[0] != " " && answerParts[0]!="-1")
                                         {
-                                            var preNode = FindItemCollection(originItemCollection[0][int.Parse(d[0])-1]);
+                                            var preNode = FindItemCollection(originItemCollection[0][int.Parse(answerParts[0])-1]);
                                             var node = FindItemCollection(originItemCollection[1][i]);
                                             if (preNode != null && node != null)
                                             {
@@ -370,14 +370,14 @@ namespace WeldeRex.Teacher
                                     else
                                     {
                                         int j = 1;
-                                        if (!string.IsNullOrEmpty(d[e]) && d[e] != " ")
+                                        if (!string.IsNullOrEmpty(answerParts[partIndex]) && answerParts[partIndex] != " ")
                                         {
                                             var preNode = FindItemCollection(originItemCollection[1][i]);
                                             for (int p = 0; p < (preNode.View as Layout<View>).Children.Count; p++)
                                             {
-                                                if ((preNode.View as Layout<View>).Children[p] is HomeworkEntry && e == j++)
+                                                if ((preNode.View as Layout<View>).Children[p] is HomeworkEntry && partIndex == j++)
                                                 {
-                                                    ((preNode.View as Layout<View>).Children[p] as HomeworkEntry).Text = d[e];
+                                                    ((preNode.View as Layout<View>).Children[p] as HomeworkEntry).Text = answerParts[partIndex];
                                                     j++;
                                                 }
                                             }
@@ -388,11 +388,11 @@ namespace WeldeRex.Teacher
                             }
                             else
                             {
-                                foreach (var j in d)
+                                foreach (var answerPart in answerParts)
                                 {
-                                    if (!string.IsNullOrEmpty(j) && j != " " && j!="-1")
+                                    if (!string.IsNullOrEmpty(answerPart) && answerPart != " " && answerPart!="-1")
                                     {
-                                        var preNode = FindItemCollection(originItemCollection[0][int.Parse(j)-1]);
+                                        var preNode = FindItemCollection(originItemCollection[0][int.Parse(answerPart)-1]);
                                         var node = FindItemCollection(originItemCollection[1][i]);
                                         if (preNode != null && node != null)
                                         {
@@ -406,9 +406,9 @@ namespace WeldeRex.Teacher
                         }
                         else
                         {
-                            if (!string.IsNullOrEmpty(b[i]) && b[i] != " "&& b[i]!="-1")
+                            if (!string.IsNullOrEmpty(answers[i]) && answers[i] != " "&& answers[i]!="-1")
                             {
-                                var preNode = FindItemCollection(originItemCollection[0][int.Parse(b[i])-1]);
+                                var preNode = FindItemCollection(originItemCollection[0][int.Parse(answers[i])-1]);
                                 var node = FindItemCollection(originItemCollection[1][i]);
                                 if (preNode != null && node != null)
                                 {
@@ -423,23 +423,23 @@ namespace WeldeRex.Teacher
                 }
                     return;
                 }
-                List<int> RightAns = new List<int>();
+                List<int> rightAns = new List<int>();
                 List<string> preanslist;
                 List<int> midAnslist = new List<int>();
                 if (!string.IsNullOrEmpty(CorrectAnswer))
                 {
-                    foreach (var c in CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None))
+                    foreach (var correctRow in CorrectAnswer.Split(new string[] { "||" }, StringSplitOptions.None))
                     {
-                        string[] c2 = c.Split(new string[] { "|" }, StringSplitOptions.None);
-                        RightAns.Add(int.Parse(c2[0]));
-                        midAnslist.Add(int.Parse(c2[1]));
+                        string[] rowValues = correctRow.Split(new string[] { "|" }, StringSplitOptions.None);
+                        rightAns.Add(int.Parse(rowValues[0]));
+                        midAnslist.Add(int.Parse(rowValues[1]));
                     }
                 }
                 preanslist = preAnswer.Split(new string[] { "||" }, StringSplitOptions.None).ToList();
                 for (int j = 0; j < preanslist.Count; j++)
                 {
                     var ps = preanslist[j].Split(new string[] { "|" }, StringSplitOptions.None).ToList(); //把一列answer用|分开，这是第几行的东东
-                    var rightsub = RightAns[j];//对应第几行的是哪一列的正确答案
+                    var rightsub = rightAns[j];//对应第几行的是哪一列的正确答案
                     if (ps[0] != "-1")
                     {
                         var leftNode = FindItemCollection(originItemCollection[0][j]);
@@ -477,9 +477,9 @@ namespace WeldeRex.Teacher
 		}
 		private ConnectionItem FindItemCollection(string originString)
 		{
-			foreach (var item in ItemCollection)
+			foreach (var group in ItemCollection)
 			{					
-						foreach (var connItem in item)
+						foreach (var connItem in group)
 						{
 							if (connItem.Content == originString)
 							{
@@ -494,77 +494,77 @@ namespace WeldeRex.Teacher
 		private void AddChild(List<ConnectionItem> group, int groupIndex, double fixedCood, double fixedSize)
 		{
 			int height = 0;
-			var num = 0d;
+			var indexInGroup = 0d;
 			var itemCountPerRow = group.Count + (group.Count - 1d) / 5d;
 			var itemSize = 1d / (itemCountPerRow + 1d);
-			var temp = 0;
+			var textIndex = 0;
 			foreach (var item in group)
 			{
-				View v = null;
+				View view = null;
 				if (item.IsText)
 				{
-					v = new HorizontalThenVerticalWrapLayout();
-					var ul = new UnderlineLayout(item.Content);
-					ul.SetColor(Color.Green);
-					ul.SetFontSize(18);
+					view = new HorizontalThenVerticalWrapLayout();
+					var underlineLayout = new UnderlineLayout(item.Content);
+					underlineLayout.SetColor(Color.Green);
+					underlineLayout.SetFontSize(18);
 					if (item.Temp != null && item.Temp == "L7-3-2")
 					{
-						temp = originItemCollection[1].IndexOf(item.Content);
-						answerEntryDic[temp] = new List<HomeworkEntry>();
+						textIndex = originItemCollection[1].IndexOf(item.Content);
+						answerEntryDic[textIndex] = new List<HomeworkEntry>();
 					}
-					ul.SetTapEvent(_itemTapGesture);
-					foreach (var i in ul.returnAllobjects)
+					underlineLayout.SetTapEvent(_itemTapGesture);
+					foreach (var part in underlineLayout.returnAllobjects)
 					{
-						if (i is CustomLabel)
+						if (part is CustomLabel)
 						{
-							(v as HorizontalThenVerticalWrapLayout).Children.Add(i as CustomLabel);
-							(i as CustomLabel).TextColor = Color.Green;
+							(view as HorizontalThenVerticalWrapLayout).Children.Add(part as CustomLabel);
+							(part as CustomLabel).TextColor = Color.Green;
 						}
-						else if (i is HomeworkEntry)
+						else if (part is HomeworkEntry)
 						{
 							if (item.Temp != null && item.Temp == "L7-3-2")
 							{
-								answerEntryDic[temp].Add(i as HomeworkEntry);
+								answerEntryDic[textIndex].Add(part as HomeworkEntry);
 							}
-							(v as HorizontalThenVerticalWrapLayout).Children.Add(i as HomeworkEntry);
+							(view as HorizontalThenVerticalWrapLayout).Children.Add(part as HomeworkEntry);
 						}
 					}
 				}
 				else
 				{
-					v = new StackLayout();
-					CustomImage img = new CustomImage
+					view = new StackLayout();
+					CustomImage image = new CustomImage
 					{
 						Source = item.IsFromResouce ? (ImageSource)item.Content : ImageSource.FromResource(item.Content),
 						Aspect = Aspect.AspectFit
 					};
-					img.GestureRecognizers.Add(_itemTapGesture);
-					(v as StackLayout).Children.Add(img);
+					image.GestureRecognizers.Add(_itemTapGesture);
+					(view as StackLayout).Children.Add(image);
 				}
 
 				if (this.Orientation == StackOrientation.Horizontal)
 				{
-					var layoutBounds = new Rectangle(num * 2d / itemCountPerRow, fixedCood, itemSize, fixedSize);
-					this.Children.Add(v, layoutBounds, AbsoluteLayoutFlags.All);
+					var layoutBounds = new Rectangle(indexInGroup * 2d / itemCountPerRow, fixedCood, itemSize, fixedSize);
+					this.Children.Add(view, layoutBounds, AbsoluteLayoutFlags.All);
 				}
 				else
 				{
-					var layoutBounds = new Rectangle(fixedCood, num * 2d / itemCountPerRow, fixedSize, itemSize);
-					this.Children.Add(v, layoutBounds, AbsoluteLayoutFlags.All);
-					if(v!=null)
+					var layoutBounds = new Rectangle(fixedCood, indexInGroup * 2d / itemCountPerRow, fixedSize, itemSize);
+					this.Children.Add(view, layoutBounds, AbsoluteLayoutFlags.All);
+					if(view!=null)
                     {
 						height += 120;
 					}
 					
 				}
-				item.View = v;
-				item.Position = new Point(groupIndex, num);
-				num++;
+				item.View = view;
+				item.Position = new Point(groupIndex, indexInGroup);
+				indexInGroup++;
 				var lastgroup = ItemCollection[ItemCollection.Count - 1];
 				var lastitem = lastgroup[lastgroup.Count - 1];
 				if (item == lastitem)
 				{
-					v.SizeChanged += childsizeChanged;
+					view.SizeChanged += childsizeChanged;
 				}
 
 				if (height > this.Width)
@@ -630,35 +630,35 @@ namespace WeldeRex.Teacher
                     distance / this.Width,
                     3d / this.Height));
 
-			ConnectionLine ln = new ConnectionLine(_lastTapped, toItem)
+			ConnectionLine line = new ConnectionLine(_lastTapped, toItem)
 			{
 				Color = this.LineColor,
 				AnchorX = 0,
 				AnchorY = 0.5,
 				Rotation = angle,
 			};
-			ln.GestureRecognizers.Add(_lineTapGesture);
-			this.Children.Add(ln, layoutBounds, AbsoluteLayoutFlags.All);
+			line.GestureRecognizers.Add(_lineTapGesture);
+			this.Children.Add(line, layoutBounds, AbsoluteLayoutFlags.All);
 		}
 		private Rectangle GetRealRect(Rectangle layoutBounds)
 		{
 			var width = layoutBounds.Width * this.Width;
 			var height = layoutBounds.Height * this.Height;
-			var h = (this.Width - width) * layoutBounds.X;
-			var v = (this.Height - height) * layoutBounds.Y;
+			var x = (this.Width - width) * layoutBounds.X;
+			var y = (this.Height - height) * layoutBounds.Y;
 
-			return new Rectangle(h, v, width, height);
+			return new Rectangle(x, y, width, height);
 		}
 		#endregion
 
 		#region 事件
 		private void LineTapGesture_Tapped(object sender, EventArgs e)
 		{
-			var ln = (ConnectionLine)sender;
-			ln.From.ConnectTo.Remove(ln.To.Position);
-			ln.To.ConnectTo.Remove(ln.From.Position);
+			var line = (ConnectionLine)sender;
+			line.From.ConnectTo.Remove(line.To.Position);
+			line.To.ConnectTo.Remove(line.From.Position);
 
-			this.Children.Remove(ln);
+			this.Children.Remove(line);
 
 			if (_lastTapped != null)
 			{
@@ -667,57 +667,57 @@ namespace WeldeRex.Teacher
 			}
 			if(this.isTwoCol)
             {
-				if (originItemCollection[0].Contains(ln.From.Content))
+				if (originItemCollection[0].Contains(line.From.Content))
 				{
-					var i = originItemCollection[0].IndexOf(ln.From.Content);
-					var j = originItemCollection[1].IndexOf(ln.To.Content);
-					this.answerDic[0][j].Remove(i);
+					var leftIndex = originItemCollection[0].IndexOf(line.From.Content);
+					var rightIndex = originItemCollection[1].IndexOf(line.To.Content);
+					this.answerDic[0][rightIndex].Remove(leftIndex);
 					return;
 				}
-				else if(originItemCollection[1].Contains(ln.From.Content))
+				else if(originItemCollection[1].Contains(line.From.Content))
                 {
-					var i = originItemCollection[0].IndexOf(ln.To.Content);
-					var j = originItemCollection[1].IndexOf(ln.From.Content);
-					this.answerDic[0][j].Remove(i);
+					var leftIndex = originItemCollection[0].IndexOf(line.To.Content);
+					var rightIndex = originItemCollection[1].IndexOf(line.From.Content);
+					this.answerDic[0][rightIndex].Remove(leftIndex);
 					return;
 				}
 			}
             else
             {
-				if (originItemCollection[0].Contains(ln.From.Content))
+				if (originItemCollection[0].Contains(line.From.Content))
 				{
-					if (originItemCollection[1].Contains(ln.To.Content))
+					if (originItemCollection[1].Contains(line.To.Content))
 					{
-						var i = originItemCollection[0].IndexOf(ln.From.Content);
-						var j = originItemCollection[1].IndexOf(ln.To.Content);
-						this.answerDic[0][i].Remove(j);
+						var leftIndex = originItemCollection[0].IndexOf(line.From.Content);
+						var rightIndex = originItemCollection[1].IndexOf(line.To.Content);
+						this.answerDic[0][leftIndex].Remove(rightIndex);
 						return;
 					}
 				}
-				else if (originItemCollection[1].Contains(ln.From.Content))
+				else if (originItemCollection[1].Contains(line.From.Content))
 				{
-					if (originItemCollection[0].Contains(ln.To.Content))
+					if (originItemCollection[0].Contains(line.To.Content))
 					{
-						var i = originItemCollection[0].IndexOf(ln.To.Content);
-						var j = originItemCollection[1].IndexOf(ln.From.Content);
-						this.answerDic[0][i].Remove(j);
+						var leftIndex = originItemCollection[0].IndexOf(line.To.Content);
+						var rightIndex = originItemCollection[1].IndexOf(line.From.Content);
+						this.answerDic[0][leftIndex].Remove(rightIndex);
 						return;
 					}
-					else if (originItemCollection[2].Contains(ln.To.Content))
+					else if (originItemCollection[2].Contains(line.To.Content))
 					{
-						var i = originItemCollection[1].IndexOf(ln.From.Content);
-						var j = originItemCollection[2].IndexOf(ln.To.Content);
-						this.answerDic[1][i].Remove(j);
+						var leftIndex = originItemCollection[1].IndexOf(line.From.Content);
+						var rightIndex = originItemCollection[2].IndexOf(line.To.Content);
+						this.answerDic[1][leftIndex].Remove(rightIndex);
 						return;
 					}
 				}
-				else if (originItemCollection[2].Contains(ln.From.Content))
+				else if (originItemCollection[2].Contains(line.From.Content))
 				{
-					if (originItemCollection[1].Contains(ln.To.Content))
+					if (originItemCollection[1].Contains(line.To.Content))
 					{
-						var i = originItemCollection[1].IndexOf(ln.To.Content);
-						var j = originItemCollection[2].IndexOf(ln.From.Content);
-						this.answerDic[1][i].Remove(j);
+						var leftIndex = originItemCollection[1].IndexOf(line.To.Content);
+						var rightIndex = originItemCollection[2].IndexOf(line.From.Content);
+						this.answerDic[1][leftIndex].Remove(rightIndex);
 						return;
 					}
 

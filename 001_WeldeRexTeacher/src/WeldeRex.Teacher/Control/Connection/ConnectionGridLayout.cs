@@ -142,11 +142,11 @@ namespace WeldeRex.Teacher
                         {
                             ints.Add(answerDic[0][i][j] + 1);
                         }
-                        string strCorrect = "-1";
+                        string strLinks = "-1";
                         if (ints.Count > 0)
                         {
                             ints.Sort();
-                            strCorrect = String.Join("|", ints);
+                            strLinks = String.Join("|", ints);
                         }
 
                         string strAnswer = "";
@@ -164,7 +164,7 @@ namespace WeldeRex.Teacher
                             strAnswer = strAnswer.TrimEnd("|".ToCharArray());
                         }
 
-                        result += strAnswer == "" ? strCorrect + "||" : strCorrect + "|" + strAnswer + "||";
+                        result += strAnswer == "" ? strLinks + "||" : strLinks + "|" + strAnswer + "||";
                     }
                     if (result.EndsWith("||"))
                     {

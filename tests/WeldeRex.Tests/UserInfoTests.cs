@@ -156,13 +156,16 @@ namespace WeldeRex.Tests
             Assert.Contains("Label \"联系我们\"", app.Run("tap 联系我们", "show"));
             Assert.Contains("alert 提示: 反馈意见不能为空", app.Run("tap 确认并发送"));
             Assert.Contains("alert 提示: 反馈意见超出长度，最多300字", app.Run("answer 确定", "type _tablecontent " + new string('字', 301), "tap 确认并发送"));
-            app.Run("answer 确定", "type 电话 13800000002", "type _tablecontent 作业太多了", "photo " + png, "tap 上传...", "answer 拍照");
+            app.Run("answer 确定", "type 电话 13800000002", "type _tablecontent 作业太多了", "photo " + png, "tap 上传...", "answer 从相册选择");
+            Assert.DoesNotContain("_perviewImage", app.Run("tap _deleteImage", "show"));
+            app.Run("photo " + png, "tap 上传...", "answer 拍照");
             Assert.Contains("CachedImage [_perviewImage] StreamImageSource", app.Run("show"));
             var output = app.Run("tap 确认并发送");
             Assert.Contains("alert 提示: 反馈成功", output);
             var feedback = app.Server.State.Feedbacks.Single();
             Assert.Equal(("作业太多了", "13800000002", "1002"), (feedback["remarks"], feedback["mobile"], feedback["user_id"]));
             Assert.Equal(File.ReadAllBytes(png), app.Server.State.Files[feedback["file1"].Split('/').Last()].Bytes);
+            Assert.False(feedback.ContainsKey("file2"));
             Assert.Contains("Label \"系统设置\"", app.Run("answer 确定", "show"));
         }
 

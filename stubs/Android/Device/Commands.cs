@@ -93,8 +93,10 @@ namespace Android
                 Print("not an entry: " + target);
                 return;
             }
+            input.Focus();
             input.Text = text;
             input.GetType().GetMethod("SendCompleted", Type.EmptyTypes)?.Invoke(input, null);
+            input.Unfocus();
         }
 
         // The check box or switch in the target, else the nearest one beside it (the target is its label).

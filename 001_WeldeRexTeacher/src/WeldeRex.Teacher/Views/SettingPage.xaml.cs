@@ -15,6 +15,14 @@ namespace WeldeRex.Teacher
 			InitializeComponent();
 		}
 
+		protected override void OnBindingContextChanged()
+		{
+			base.OnBindingContextChanged();
+			_vm = BindingContext as SettingPageViewModel;
+			if (_vm != null)
+				_vm.Reset += _vm.ClearSelectedImage;
+		}
+
 		void ScoreRuleBackTapped(object sender, System.EventArgs e)
 		{
 		}
@@ -25,15 +33,20 @@ namespace WeldeRex.Teacher
 
 		void MyEditor_Focused(object sender, FocusEventArgs e)
 		{
+			if (_tablecontent.Text == _defaultText)
+				_tablecontent.Text = string.Empty;
 		}
 
 		void MyEditor_Unfocused(object sender, FocusEventArgs e)
 		{
+			if (string.IsNullOrEmpty(_tablecontent.Text))
+				_tablecontent.Text = _defaultText;
 		}
 
 
 		void DeteleTapped(object sender, System.EventArgs e)
 		{
+			_vm?.ClearSelectedImage();
 		}
 	}
 }

@@ -85,6 +85,13 @@ namespace WeldeRex.Tests
             screen = app.Run("swipe 陈子涵", "show");
             Assert.Contains(Delete, screen);
             Assert.DoesNotContain(Ring, screen);
+
+            // Two taps before the first one's work runs send one reminder.
+            var vm = (TheClassPageViewModel)Application.Current.MainPage.Navigation.NavigationStack.Last().BindingContext;
+            var student = vm.StudentList.Single(s => s.Id == "2001");
+            app.Device.Run(() => { vm.RingCommand.Execute(student); vm.RingCommand.Execute(student); });
+            Assert.DoesNotContain("alert", app.Run("show"));
+            Assert.True(app.Server.State.Class(101).Hinted.ContainsKey(2001));
         }
 
         [Fact]

@@ -195,6 +195,17 @@ namespace WeldeRex.Tests
             Assert.Equal(grid.CorrectAnswer, grid.GetResult);
             Tap(grid.Children.OfType<ConnectionGridLine>().Single(l => l.From.Content == "A"));
             Assert.Equal("-1|3||3|1||1|2", grid.GetResult);
+
+            // A left column longer than the middle one.
+            string[] longer = { "A", "B", "C", "D" };
+            grid = Matching("2|3||3|1||1|2||2|1", "", longer, Middle, Right);
+            Link(grid, (0, 3, 1, 1));
+            Assert.Equal("-1|-1||-1|-1||-1|-1||2|-1", grid.GetResult);
+            Tap(grid.Children.OfType<ConnectionGridLine>().Single());
+            Assert.Equal("-1|-1||-1|-1||-1|-1||-1|-1", grid.GetResult);
+            var older = Older("2|3||3|1||1|2||2|1", "", longer, Middle, Right);
+            Link(older, (0, 3, 1, 1));
+            Assert.Equal("-1|-1||-1|-1||-1|-1||2|-1", older.GetResult);
         }
 
         [Fact]
@@ -258,6 +269,22 @@ namespace WeldeRex.Tests
             wrap.ForceLayout();
             Assert.True(after.Y > y);
             Assert.True(wrap.Measure(360, double.PositiveInfinity).Request.Height > 0);
+
+            // A tall piece's height counts in its own row, on every pass; measuring wraps as laying out does.
+            var boxes = new HorizontalThenVerticalWrapLayout();
+            foreach (var height in new[] { 20, 60, 20, 20, 60 })
+                boxes.Children.Add(new BoxView { WidthRequest = 200, HeightRequest = height });
+            Show(boxes);
+            var tops = new[] { 0d, 22, 84, 106, 128 };
+            Assert.Equal(tops, boxes.Children.Select(v => v.Y));
+            boxes.ForceLayout();
+            Assert.Equal(tops, boxes.Children.Select(v => v.Y));
+            var line = DependencyService.Get<ITextMeter>().MeasureLabelTextWidth("L", Device.GetNamedSize(NamedSize.Large, typeof(Label))).Height;
+            var lines = new HorizontalThenVerticalWrapLayout();
+            for (var i = 0; i < 5; i++)
+                lines.Children.Add(new BoxView { WidthRequest = 200, HeightRequest = line });
+            Show(lines);
+            Assert.True(lines.Measure(360, double.PositiveInfinity).Request.Height >= lines.Children.Last().Bounds.Bottom);
         }
 
         [Fact]
@@ -266,6 +293,7 @@ namespace WeldeRex.Tests
             var underline = new UnderlineLayout("I <u>like</u> ___ tea");
             var pieces = underline.returnAllobjects;
             Assert.Equal(new[] { "I", " ", "like ", null, " ", "tea" }, pieces.Select(p => (p as Label)?.Text));
+            Assert.Equal(((Layout<View>)underline.Content).Children, underline.returnViews);
             var like = (CustomLabel)pieces[2];
             Assert.True(like.IsUnderline);
             Assert.Equal(Color.Purple, like.TextColor);
@@ -345,6 +373,8 @@ namespace WeldeRex.Tests
             Assert.Equal(Color.Blue, dot.Color);
             Assert.Equal(30 - 2 * 2 - 4, dot.WidthRequest);
             Assert.Null(plain[1].Content);
+            Tap(Show(new RadioButton { WidthRequest = 30, HeightRequest = 30 }));
+            Assert.True(plain[2].IsChecked); // a button on another page keeps its state
 
             var closed = ShowAndDropARadioButton();
             GC.Collect();
@@ -399,6 +429,21 @@ namespace WeldeRex.Tests
             Assert.Equal(new[] { "五班", "六班" }, strip.Children.Select(v => ((Label)v).Text).OrderBy(t => t, StringComparer.Ordinal));
             next.Clear();
             Assert.Empty(strip.Children);
+
+            var numbers = new ObservableCollection<int> { 1, 2, 3 };
+            view.ItemsSource = numbers;
+            numbers.Remove(2);
+            view.SelectItem(3);
+            Assert.Equal(new[] { "1", "3" }, strip.Children.Select(v => ((Label)v).Text));
+            Assert.Equal(new object[] { 3 }, view.SelectedItems);
+
+            var console = Console.Out;
+            var written = new System.IO.StringWriter();
+            Console.SetOut(written);
+            try { view.ItemsSource = new List<string> { "七班" }; }
+            finally { Console.SetOut(console); }
+            Assert.Equal("七班", ((Label)Assert.Single(strip.Children)).Text);
+            Assert.Contains("INotifyCollectionChanged", written.ToString());
         }
 
         [Fact]

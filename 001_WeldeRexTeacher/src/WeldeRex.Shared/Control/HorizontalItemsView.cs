@@ -151,7 +151,7 @@ namespace WeldeRex.Shared.Control {
 		}
 
 		public bool ItemIsSelected (object item) {
-			var itm = _items.Values.FirstOrDefault (x => x.Data == item);
+			var itm = _items.Values.FirstOrDefault (x => Equals (x.Data, item));
 			return itm != null && itm.IsSelected;
 		}
 
@@ -165,7 +165,7 @@ namespace WeldeRex.Shared.Control {
 			if (!IsExists (data))
 				return res;
 			
-			var item = _items.Values.First (x => x.Data == data);
+			var item = _items.Values.First (x => Equals (x.Data, data));
 
 			_stackLayout.Children.Remove (item.View);
 			_items.Remove (item.Index);
@@ -174,7 +174,7 @@ namespace WeldeRex.Shared.Control {
 		}
 
 		public void SelectItem (object item) {
-			var itm = _items.Values.FirstOrDefault (x => x.Data == item);
+			var itm = _items.Values.FirstOrDefault (x => Equals (x.Data, item));
 			if (itm != null)
 				SelectItem (itm.View);
 		}
@@ -192,7 +192,7 @@ namespace WeldeRex.Shared.Control {
 		}
 
 		public void UnselectItem (object item) {
-			var itm = _items.Values.FirstOrDefault (x => x.Data == item);
+			var itm = _items.Values.FirstOrDefault (x => Equals (x.Data, item));
 			if (itm != null)
 				UnselectItem (itm.View);
 		}
@@ -214,7 +214,7 @@ namespace WeldeRex.Shared.Control {
 		}
 
 		bool IsExists (object data) {
-			return data != null && _items.Values.Any (x => x.Data == data);
+			return data != null && _items.Values.Any (x => Equals (x.Data, data));
 		}
 
 		void DoAdd (object data) {
@@ -306,7 +306,7 @@ namespace WeldeRex.Shared.Control {
 			string exceptionMessage = "An EXCEPTION occured while converting ItemsSource.";
 			string exceptionSolution = "Are you sure your collection is implementing the INotifyCollectionChanged interface ?";
 			string exceptionMessageText = "Message is:";
-			string.Format ("{0}{1}{2}{3}{4}{5}", exceptionMessage, Environment.NewLine, exceptionSolution, Environment.NewLine, exceptionMessageText, ex.Message);
+			Console.WriteLine (string.Format ("{0}{1}{2}{3}{4}{5}", exceptionMessage, Environment.NewLine, exceptionSolution, Environment.NewLine, exceptionMessageText, ex.Message));
 		}
 		#endregion
 

@@ -23,6 +23,7 @@ namespace WeldeRex.Shared.Service
             if (_running)
                 return;
             _running = true;
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
             var tcs = new TaskCompletionSource<object>();
             try
             {
@@ -32,6 +33,7 @@ namespace WeldeRex.Shared.Service
             finally
             {
                 _running = false;
+                CanExecuteChanged?.Invoke(this, EventArgs.Empty);
             }
         }
     }

@@ -81,6 +81,7 @@ namespace WeldeRex.Teacher
         {
             double xChild = x;
             double yChild = y;
+            maxHeight = 0;
 
             foreach (View child in Children)
             {
@@ -88,8 +89,6 @@ namespace WeldeRex.Teacher
                 if (child.IsVisible)
                 {
                     var request = child.GetSizeRequest(double.PositiveInfinity, double.PositiveInfinity);
-
-                    maxHeight = Math.Max(maxHeight, request.Request.Height);
 
                     if ((xChild + request.Request.Width) > width)
                     {
@@ -104,6 +103,8 @@ namespace WeldeRex.Teacher
                         yChild += RowSpacing + maxHeight;
                         maxHeight = 0;
                     }
+
+                    maxHeight = Math.Max(maxHeight, request.Request.Height);
 
                     LayoutChildIntoBoundingRegion(child, new Rectangle(new Point(xChild, yChild),
                                                         new Size(request.Request.Width, request.Request.Height)));
@@ -144,7 +145,7 @@ namespace WeldeRex.Teacher
                     if ((currentWidth + ColumnSpacing + request.Request.Width) > width)
                     {
                         rows++;
-                        currentWidth = 0;
+                        currentWidth = ColumnSpacing + request.Request.Width;
                         totalSize.Width = width;
                     }
                     else

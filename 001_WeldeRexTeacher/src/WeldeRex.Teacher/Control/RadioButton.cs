@@ -126,7 +126,8 @@ namespace WeldeRex.Teacher
                 }
 
                 foreach (var reference in radioGroup)
-                    if (reference.TryGetTarget(out var button) && !ReferenceEquals(button, radioButton))
+                    if (reference.TryGetTarget(out var button) && !ReferenceEquals(button, radioButton)
+                        && (radioGroup != defaultGroup || PageOf(button) == PageOf(radioButton)))
                         button.IsChecked = false;
 
                 radioButton.Content = radioButton._innerCircle;
@@ -143,6 +144,14 @@ namespace WeldeRex.Teacher
                 radioButton.Content = null;
                 radioButton.CheckChanged?.Invoke(radioButton, false);
             }
+        }
+
+        // Buttons without a group name only uncheck each other on the same page.
+        static Xamarin.Forms.Page PageOf(Element element)
+        {
+            while (element != null && !(element is Xamarin.Forms.Page))
+                element = element.Parent;
+            return (Xamarin.Forms.Page)element;
         }
 
         public string GroupName

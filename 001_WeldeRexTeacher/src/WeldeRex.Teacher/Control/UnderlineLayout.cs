@@ -265,8 +265,9 @@ namespace WeldeRex.Teacher
                         {
                             returnAllobjects.Add(new CustomLabel(" "));
                             returnAllobjectsforL3.Add(new CustomLabel(" "));
-                            stackLayout.Children.Add(new CustomLabel(" "));
-                            returnViews.Add(new CustomLabel(" "));
+                            var spaceLabel = new CustomLabel(" ");
+                            stackLayout.Children.Add(spaceLabel);
+                            returnViews.Add(spaceLabel);
                         }
                     }
                 }

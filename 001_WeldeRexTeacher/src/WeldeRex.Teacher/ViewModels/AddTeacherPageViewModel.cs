@@ -158,7 +158,7 @@ namespace WeldeRex.Teacher
 
             var parameters = new Dictionary<string, string>
             {
-                { "account", TeacherTelephone }
+                { "account", telephone }
             };
             var requestResult = await RestService.SendRequest(parameters, "teacher", "search");
             if (requestResult.Code == RequestResultCode.Success)

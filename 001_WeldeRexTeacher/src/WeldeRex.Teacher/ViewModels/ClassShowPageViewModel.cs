@@ -474,9 +474,9 @@ namespace WeldeRex.Teacher
 		{
 			get
 			{
-				return new AwaitCommand((args, tcs) =>
+				return new AwaitCommand(async (args, tcs) =>
 				{
-					LoadClassList();
+					await LoadClassList();
 					tcs.SetResult(true);
 				});
 			}

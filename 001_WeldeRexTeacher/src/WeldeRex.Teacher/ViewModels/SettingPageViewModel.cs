@@ -403,8 +403,9 @@ namespace WeldeRex.Teacher
                         break;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await CoreMethods.DisplayAlert("错误", ex.Message, "确定");
             }
 
             tcs.SetResult(true);

@@ -398,9 +398,9 @@ namespace WeldeRex.Teacher
                 {
                     if (_isDoCommand || !this.CanEdit)
                         return;
+                    _isDoCommand = true;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        _isDoCommand = true;
                         if (!info.Hintable)
                         {
                             _isDoCommand = false;

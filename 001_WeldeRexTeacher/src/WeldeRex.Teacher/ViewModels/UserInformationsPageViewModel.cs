@@ -402,8 +402,9 @@ namespace WeldeRex.Teacher
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await CoreMethods.DisplayAlert("错误", ex.Message, "确定");
             }
             tcs.SetResult(true);
         });

@@ -299,7 +299,7 @@ namespace WeldeRex.Teacher
 			for (int i = 0; i < ItemCollection.Count - 1; i++)
 			{
 				var dict = new Dictionary<int, List<int>>();
-				for (int j = 0; j < originItemCollection[1].Count; j++)
+				for (int j = 0; j < originItemCollection[isTwoCol ? 1 : i].Count; j++)
 				{
 					dict[j] = new List<int>();
 				}

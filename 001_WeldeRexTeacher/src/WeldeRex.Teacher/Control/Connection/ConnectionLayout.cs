@@ -319,7 +319,7 @@ namespace WeldeRex.Teacher
             for (int o = 0; o < ItemCollection.Count-1;o++)
             {
                 Dictionary<int, List<int>> groupAnswers = new Dictionary<int, List<int>>();
-                for (int i = 0; i < originItemCollection[1].Count; i++)
+                for (int i = 0; i < originItemCollection[isTwoCol ? 1 : o].Count; i++)
                 {
                     groupAnswers[i] = new List<int>();
                 }

@@ -47,7 +47,8 @@ namespace WeldeRex.Tests
             grid.SingleTapped += (s, e) => taps++;
             app.Run("tap 同 意");
             var slider = new TrackableSlider { ThumbColor = Color.Red, BarColor = Color.Orange };
-            app.Device.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = new StackLayout { Children = { grid, new Image { Source = "nosuch.png" }, slider } } }));
+            var shot = new SnapshotView { Effects = { new WeldeRex.Shared.Effect.SnapshotableEffect() } };
+            app.Device.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = new StackLayout { Children = { grid, new Image { Source = "nosuch.png" }, slider, shot } } }));
 
             var screen = app.Run("show");
             Assert.Contains("TrackableSlider value=0 {TrackableSliderRenderer: thumb Multiply #FF0000, bar Multiply #FFA500}", screen); // colours set before the renderer
@@ -57,6 +58,15 @@ namespace WeldeRex.Tests
             Assert.Equal((1, 0), (longPresses, taps));
             app.Run("tap _grid");
             Assert.Equal((1, 1), (longPresses, taps));
+
+            Assert.NotNull(shot.OnSnapshot);
+            app.Device.Run(() => Application.Current.MainPage.Navigation.PopAsync());
+            Assert.Null(shot.OnSnapshot); // the page is gone: no snapshot of its released view
+        }
+
+        sealed class SnapshotView : ContentView, WeldeRex.Shared.Interface.ISnapshotable
+        {
+            public Func<string, bool> OnSnapshot { get; set; }
         }
 
         [Fact]

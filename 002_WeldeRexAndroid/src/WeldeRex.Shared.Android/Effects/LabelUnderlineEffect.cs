@@ -61,7 +61,7 @@ namespace WeldeRex.Shared.Android.Effects
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine("Cannot underline Label. Error: ", ex.Message);
+                System.Console.WriteLine("Cannot underline Label. Error: {0}", ex.Message);
             }
         }
 
@@ -82,7 +82,7 @@ namespace WeldeRex.Shared.Android.Effects
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine("Cannot thruline Label. Error: ", ex.Message);
+                System.Console.WriteLine("Cannot thruline Label. Error: {0}", ex.Message);
             }
         }
     }

@@ -24,6 +24,8 @@ namespace WeldeRex.Shared.Android.Effects
         protected override void OnDetached()
         {
             var snapshotable = Element as Shared.Interface.ISnapshotable;
+            if (snapshotable != null)
+                snapshotable.OnSnapshot = null;
         }
 
         private bool SnapshotableEffect_Snapshot(string file)

@@ -20,6 +20,10 @@ namespace WeldeRex.Shared.Android.Renderers
             {
                 this.Control.StopTrackingTouch -= Control_StopTrackingTouch;
             }
+            if (this.Element != null)
+            {
+                this.Element.PropertyChanged -= Element_PropertyChanged;
+            }
             base.Dispose(disposing);
         }
 
@@ -40,6 +44,7 @@ namespace WeldeRex.Shared.Android.Renderers
             }
             if (this.Control != null)
             {
+                this.Control.StopTrackingTouch -= Control_StopTrackingTouch;
                 this.Control.StopTrackingTouch += Control_StopTrackingTouch;
             }
         }
